@@ -105,7 +105,7 @@ namespace Live
 			for(i=0;i<12;i++)
 			{
 				sstat[i] = (BPM_sStat)Marshal.PtrToStructure(st,typeof(BPM_sStat));
-				st = (IntPtr)((int)st + Marshal.SizeOf(sstat[0])); 
+				st = (IntPtr)((long)st + Marshal.SizeOf(sstat[0])); 
 			}
 			rect = form.pictureBox_auto_bpm_graph.ClientRectangle;
 			width_bar = rect.Width/7;

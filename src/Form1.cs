@@ -5,7 +5,6 @@ using System.IO;                            // To call StreamWriter
 using System.Net.NetworkInformation;        // To find out the ip address
 using System.Text.RegularExpressions;       // To call Regex
 using Multimedia.Midi;
-using Multimedia.Utility;
 
 namespace Live {
     public partial class Form1 : Form {

@@ -16,10 +16,10 @@ namespace Live
 {
 	public partial class Form1 : Form
 	{
-		public delegate void BPM_tCallBackBPM(char beat, Int16 bpm, Form1 form);
-		public delegate void BPM_tCallBAckSPECTR(IntPtr SpectralDatas, IntPtr st, Form1 form);
+		public delegate void BPM_tCallBackBPM(char beat, Int16 bpm, [MarshalAs(UnmanagedType.IUnknown)] Form1 form);
+		public delegate void BPM_tCallBAckSPECTR(IntPtr SpectralDatas, IntPtr st, [MarshalAs(UnmanagedType.IUnknown)] Form1 form);
 
-		public delegate void callback_dmx(Int32 uID, Int32 uMsg, Form1 form, Int32 dw1, Int32 dw2);
+		public delegate void callback_dmx(Int32 uID, Int32 uMsg, [MarshalAs(UnmanagedType.IUnknown)] Form1 form, Int32 dw1, Int32 dw2);
 
 
 		public struct HARDWARE_STRUCT
@@ -627,7 +627,7 @@ namespace Live
 									for (i = 0; i < NB_CHANNELS_PER_UNIVERSE; i++)
 									{
 										dmx_input[i] = Marshal.ReadByte(s11.lpData);
-										s11.lpData = (System.IntPtr)((int)s11.lpData + 0x1);
+										s11.lpData = (System.IntPtr)((long)s11.lpData + 0x1);
 									}
 
 

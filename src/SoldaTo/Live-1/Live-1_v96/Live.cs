@@ -10,7 +10,6 @@ using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using System.Xml;
 using System.Xml.XPath;  // para o XPathNavigator
-using MouseKeyboardLibrary;
 using Multimedia.Midi;
 using System.Security.Cryptography;
 using System.Security;
@@ -662,6 +661,7 @@ public partial class Form1 : Form
 
     private void Form1_SizeChanged( object sender, EventArgs e )
     {
+        if ( tabControl_board == null ) return; // Mono scales the form inside InitializeComponent, before the offsets exist
         groupBox_fade.Left = ClientRectangle.Right - rect_groupbox_fade.Left;
         rect_groupbox_fade.Height = ClientRectangle.Bottom - ( groupBox_fade.Top + offset_bottom_groupbox_fade );
         groupBox_fade.Size = new System.Drawing.Size( rect_groupbox_fade.Width , rect_groupbox_fade.Height );

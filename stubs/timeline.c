@@ -1,0 +1,16 @@
+/* Stand-in for the TimeLine program, which plays .tml timelines of sound, video and light scenes.
+ * It binds the window $LIVE_WINDOWS/TimeLine and prints "play NAME" (dwData 0x36) or "stop NAME" (0x39). */
+#include "window.h"
+
+int main(void)
+{
+    char packet[4 + 4096];
+    int fd = bind_window("TimeLine"), command;
+    ssize_t size;
+    while ((size = recv(fd, packet, sizeof packet - 1, 0)) >= 4) {
+        packet[size] = 0;
+        memcpy(&command, packet, 4);
+        printf("%s %s\n", command == 0x36 ? "play" : command == 0x39 ? "stop" : "command", packet + 4);
+    }
+    return 0;
+}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -18,6 +19,7 @@ namespace Live.Tests
         protected readonly string folder = Path.Combine(Path.GetTempPath(), "live-test-" + Guid.NewGuid().ToString("N").Substring(0, 8));
         protected readonly List<Process> processes = new List<Process>();
         protected Form1 form;
+        private readonly List<System.Windows.Forms.Timer> timers = new List<System.Windows.Forms.Timer>();
 
         protected Live_test()
         {
@@ -74,20 +76,21 @@ namespace Live.Tests
         }
 
         // answers the next message box with the given result; returns the texts of the boxes it answered
-        protected static List<string> answer(DialogResult result)
+        protected List<string> answer(DialogResult result)
         {
             List<string> texts = new List<string>();
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
-                foreach (Form open in Application.OpenForms)
-                    if (open.GetType().Name == "MessageBoxForm" && open.Visible)
+                foreach (Form box in Application.OpenForms.Cast<Form>().ToArray())
+                    if (box.GetType().Name == "MessageBoxForm" && box.Visible)
                     {
-                        texts.Add(text_of(open));
-                        open.DialogResult = result;
+                        texts.Add(text_of(box));
+                        box.DialogResult = result;
                     }
             };
             timer.Start();
+            timers.Add(timer);
             return texts;
         }
 
@@ -139,6 +142,31 @@ namespace Live.Tests
             return ((Button[][][])get("button_scene"))[board][page][index];
         }
 
+        protected void right_click(int page, int index)
+        {
+            call("button_scene_MouseDown", button(0, page, index), new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));
+        }
+
+        // the open dialog of that type, and its own members
+        protected static T dialog<T>() where T : Form
+        {
+            T found = null;
+            foreach (Form open in Application.OpenForms)
+                if (open is T && open.Visible)
+                    found = (T)open;
+            return found;
+        }
+
+        protected static object dialog_get(Form dialog, string name)
+        {
+            return dialog.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+        }
+
+        protected static void dialog_click(Form dialog, string handler)
+        {
+            dialog.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+        }
+
         // a field of struct_tabpage[page].struct_button[index]
         protected object button_field(int page, int index, string field)
         {
@@ -167,9 +195,11 @@ namespace Live.Tests
             return null;
         }
 
-        protected void write_ini(string text)
+        // adds lines at the top of a section of Live.ini
+        protected void ini_add(string section, string lines)
         {
-            File.WriteAllText(Path.Combine(folder, "Live", "Live.ini"), text);
+            string path = Path.Combine(folder, "Live", "Live.ini");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("[" + section + "]\n", "[" + section + "]\n" + lines));
         }
 
         protected Process start_stub(string name, string arguments = "")
@@ -185,6 +215,8 @@ namespace Live.Tests
 
         public void Dispose()
         {
+            foreach (System.Windows.Forms.Timer timer in timers)
+                timer.Dispose();
             if (form != null && !form.IsDisposed)
             {
                 form.Close();

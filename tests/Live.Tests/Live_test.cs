@@ -202,15 +202,101 @@ namespace Live.Tests
             File.WriteAllText(path, File.ReadAllText(path).Replace("[" + section + "]\n", "[" + section + "]\n" + lines));
         }
 
-        protected Process start_stub(string name, string arguments = "")
+        // a stand-in program of stubs/ and the lines it prints
+        protected class Stub
         {
-            Process process = Process.Start(new ProcessStartInfo(Path.Combine(root, "stubs", "bin", name), arguments)
+            public Process process;
+            public readonly List<string> lines = new List<string>();
+
+            public string[] printed()
             {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            processes.Add(process);
-            return process;
+                lock (lines) return lines.ToArray();
+            }
+
+            // waits for a printed line that matches, pumping Live's messages meanwhile
+            public string wait_for(Func<string, bool> match, int milliseconds = 5000)
+            {
+                string found = null;
+                wait(() => (found = printed().LastOrDefault(match)) != null, milliseconds);
+                return found;
+            }
+
+            public string wait_for(string line, int milliseconds = 5000)
+            {
+                return wait_for(printed_line => printed_line == line, milliseconds);
+            }
+        }
+
+        protected Stub start_stub(string name, string arguments = "")
+        {
+            Stub stub = new Stub();
+            stub.process = new Process { StartInfo = new ProcessStartInfo(Path.Combine(root, "stubs", "bin", name), arguments) { UseShellExecute = false, RedirectStandardOutput = true } };
+            stub.process.OutputDataReceived += (sender, e) => { if (e.Data != null) lock (stub.lines) stub.lines.Add(e.Data); };
+            stub.process.Start();
+            stub.process.BeginOutputReadLine();
+            processes.Add(stub.process);
+            Thread.Sleep(200);
+            return stub;
+        }
+
+        // a DMX frame printed by control_board: channel -> level
+        protected static Dictionary<int, int> frame(string line)
+        {
+            return line.Split(' ').Skip(1).Select(pair => pair.Split('=')).ToDictionary(pair => int.Parse(pair[0]), pair => int.Parse(pair[1]));
+        }
+
+        // writes light/NAME.sce; each step: levels and fades by channel (unset levels are 1: left to the other scenes), length in 100 ms ticks
+        protected void write_scene(string name, params (Dictionary<int, int> levels, Dictionary<int, int> fades, int length)[] steps)
+        {
+            using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(folder, "light", name + ".sce"))))
+            {
+                writer.Write(0);
+                writer.Write(steps.Length);
+                writer.Write(new byte[24]);
+                foreach (var step in steps)
+                {
+                    byte[] levels = Enumerable.Repeat((byte)1, 1024).ToArray(), fades = new byte[1024];
+                    foreach (var level in step.levels) levels[level.Key - 1] = (byte)level.Value;
+                    foreach (var fade in step.fades) fades[fade.Key - 1] = (byte)fade.Value;
+                    writer.Write(levels);
+                    writer.Write(fades);
+                    writer.Write(step.length);
+                    writer.Write(new byte[24]);
+                }
+            }
+        }
+
+        protected static Dictionary<int, int> levels(params int[] channel_level)
+        {
+            Dictionary<int, int> result = new Dictionary<int, int>();
+            for (int i = 0; i < channel_level.Length; i += 2)
+                result[channel_level[i]] = channel_level[i + 1];
+            return result;
+        }
+
+        // stops the multimedia timer's DMX refresh so that a test ticks timer_dmx_Tick itself
+        protected void hold_dmx_timer()
+        {
+            set("ExitTimerDmxCallBack", true);
+            Thread.Sleep(150);
+            set("ExitTimerDmxCallBack", true);
+        }
+
+        protected void press(int page, int index)
+        {
+            call("button_scene_Click", button(0, page, index), EventArgs.Empty);
+        }
+
+        protected bool on(int page, int index)
+        {
+            return (bool)button_field(page, index, "on");
+        }
+
+        protected byte[] tick(int times)
+        {
+            for (int i = 0; i < times; i++)
+                call("timer_dmx_Tick", null, null);
+            return (byte[])get("dmx");
         }
 
         public void Dispose()

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -280,6 +281,30 @@ namespace Live.Tests
             set("ExitTimerDmxCallBack", true);
             Thread.Sleep(150);
             set("ExitTimerDmxCallBack", true);
+        }
+
+        // what another program sends Live's window: WM_COPYDATA with dwData and the bytes
+        protected void send_copydata(int dwData, byte[] data)
+        {
+            IntPtr bytes = Marshal.AllocHGlobal(data.Length + 1);
+            Marshal.Copy(data, 0, bytes, data.Length);
+            Marshal.WriteByte(bytes, data.Length, 0);
+            IntPtr copydata = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(Form1.COPYDATASTRUCT)));
+            Marshal.StructureToPtr(new Form1.COPYDATASTRUCT { dwData = dwData, cbData = data.Length, lpData = bytes }, copydata, false);
+            try
+            {
+                call("WndProc", Message.Create(form.Handle, Form1.WM_COPYDATA, IntPtr.Zero, copydata));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(copydata);
+                Marshal.FreeHGlobal(bytes);
+            }
+        }
+
+        protected void send_copydata(int dwData, string text)
+        {
+            send_copydata(dwData, System.Text.Encoding.ASCII.GetBytes(text));
         }
 
         protected void press(int page, int index)

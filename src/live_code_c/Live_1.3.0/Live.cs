@@ -901,7 +901,7 @@ namespace Live
 					{
 						if ((struct_tabpage[j].struct_button[i].struct_calendar.month == dateTime_now.Month) || (struct_tabpage[j].struct_button[i].struct_calendar.month == 0))
 						{
-							if ((struct_tabpage[j].struct_button[i].struct_calendar.day == dateTime_now.Day) || (struct_tabpage[j].struct_button[i].struct_calendar.day == 0))
+							if ((struct_tabpage[j].struct_button[i].struct_calendar.day == (struct_tabpage[j].struct_button[i].struct_calendar.year == 0 ? ((int)dateTime_now.DayOfWeek + 6) % 7 + 1 : dateTime_now.Day)) || (struct_tabpage[j].struct_button[i].struct_calendar.day == 0))
 							{
 								if ((struct_tabpage[j].struct_button[i].struct_calendar.hour == dateTime_now.Hour) || (struct_tabpage[j].struct_button[i].struct_calendar.hour == 25))
 								{
@@ -981,7 +981,7 @@ namespace Live
 			{
 				try
 				{
-					form_trigger_button.show_midi_message(message.Command.ToString() + "  " + message.MidiChannel.ToString() + 1 + " " + message.Data1.ToString() + " " + message.Data2.ToString());
+					form_trigger_button.show_midi_message(message.Command.ToString() + "  " + (message.MidiChannel + 1).ToString() + " " + message.Data1.ToString() + " " + message.Data2.ToString());
 				}
 				catch
 				{

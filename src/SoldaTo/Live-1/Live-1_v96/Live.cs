@@ -347,7 +347,7 @@ public partial class Form1 : Form
         string key_code_temp = e.KeyCode.ToString();
 
 
-        if ( e.KeyValue >= 65 && e.KeyValue <= 90 ) // apenas letra maisculas
+        if ( (int)e.KeyCode >= 65 && (int)e.KeyCode <= 90 ) // apenas letra maisculas
         {
             if (
             ( e.Shift == false && Control.IsKeyLocked( Keys.Capital ) == false ) ||

@@ -324,19 +324,23 @@ namespace Live.Tests
             return (byte[])get("dmx");
         }
 
+        protected void close()
+        {
+            if (!form.IsDisposed)
+                form.Close();
+            // Live's own timers outlive its window: the program ends with it, a test goes on
+            foreach (FieldInfo field in typeof(Form1).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+                if (field.FieldType == typeof(System.Windows.Forms.Timer))
+                    ((System.Windows.Forms.Timer)field.GetValue(form)).Dispose();
+            form.Dispose();
+        }
+
         public void Dispose()
         {
             foreach (System.Windows.Forms.Timer timer in timers)
                 timer.Dispose();
-            if (form != null && !form.IsDisposed)
-            {
-                form.Close();
-                // Live's own timers outlive its window: the program ends with it, a test goes on
-                foreach (FieldInfo field in typeof(Form1).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
-                    if (field.FieldType == typeof(System.Windows.Forms.Timer))
-                        ((System.Windows.Forms.Timer)field.GetValue(form)).Dispose();
-                form.Dispose();
-            }
+            if (form != null)
+                close();
             foreach (Process process in processes)
             {
                 try { process.Kill(); process.WaitForExit(2000); } catch { }

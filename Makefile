@@ -13,9 +13,12 @@ test: stubs
 	dotnet build tests/Live.Tests
 	LD_LIBRARY_PATH=$(STUBS_PATH) xvfb-run -a dotnet test tests/Live.Tests --no-build
 
+# Live runs under a copy of mono named Live: other processes see a Mono program by its runtime's
+# file name, and Program's check for a second Live looks for processes named Live.
 run: build
 	[ -d run ] || cp -r data run
+	[ -x $(STUBS_BIN)/Live ] || cp "$$(readlink -f "$$(command -v mono)")" $(STUBS_BIN)/Live
 	cd run && PATH=$(STUBS_PATH):$$PATH LD_LIBRARY_PATH=$(STUBS_PATH) sh -c \
-		'TimeLine & timeline=$$!; mono $(CURDIR)/src/bin/Debug/net48/Live.exe; kill $$timeline'
+		'TimeLine & timeline=$$!; Live $(CURDIR)/src/bin/Debug/net48/Live.exe; kill $$timeline'
 
 .PHONY: build test run

@@ -7,6 +7,7 @@
 #include <math.h>
 #include <time.h>
 #include <unistd.h>
+#include "key.h"
 
 typedef struct {
     unsigned int maxsample;
@@ -25,14 +26,6 @@ static pthread_t thread;
 static beat_callback on_beat;
 static spectrum_callback on_spectrum;
 static void *user;
-
-static int answer(int key)
-{
-    int byte2 = key / 0x1000000, byte3 = (key - 0x1000000 * byte2) / 0x10000;
-    int byte4 = (key - (0x1000000 * byte2 + 0x10000 * byte3)) / 0x100;
-    int byte1 = key - (0x1000000 * byte2 + 0x10000 * byte3 + 0x100 * byte4);
-    return (byte3 | byte4) + 0x100 * (byte4 | byte1) + 0x10000 * (byte2 & byte3) + 0x1000000 * (byte2 & byte4);
-}
 
 int BPM_GetRandomKey(void)
 {

@@ -5,7 +5,7 @@ STUBS = $(STUBS_BIN)/libkernel32.so $(STUBS_BIN)/libuser32.so $(STUBS_BIN)/libwi
 
 stubs: $(STUBS)
 
-$(STUBS_BIN)/lib%.so: stubs/%.c
+$(STUBS_BIN)/lib%.so: stubs/%.c stubs/key.h
 	@mkdir -p $(STUBS_BIN)
 	gcc -O2 -Wall -shared -fPIC -o $@ $< -lpthread -lm
 
@@ -17,7 +17,7 @@ $(STUBS_BIN)/TimeLine: stubs/timeline.c stubs/window.h
 	@mkdir -p $(STUBS_BIN)
 	gcc -O2 -Wall -o $@ $<
 
-$(STUBS_BIN)/ScreenControl.exe: stubs/screencontrol.c
+$(STUBS_BIN)/ScreenControl.exe: stubs/screencontrol.c stubs/key.h
 	@mkdir -p $(STUBS_BIN)
 	gcc -O2 -Wall -o $@ $<
 

@@ -103,8 +103,8 @@ namespace Live.Tests
             ini_add("page1_button1", "name=presets\npreset=yes\n");
             File.Copy(Path.Combine(folder, "light", "chase.sce"), Path.Combine(folder, "light", "START.sce"));
             ini_add("page1_button4", "name=START\n");
-            string path = Path.Combine(folder, "Live", "Live.ini");
-            File.WriteAllText(path, File.ReadAllText(path).Replace("name=START\nname=clip.avi", "name=START").Replace("preset=yes\nname=chase", "preset=yes"));
+            ini_replace("name=START\nname=clip.avi", "name=START");
+            ini_replace("preset=yes\nname=chase", "preset=yes");
             start();
             Assert.True(on(0, 3));
             hold_dmx_timer();
@@ -116,22 +116,12 @@ namespace Live.Tests
             call("button_scene_MouseUp", button(0, 0, 1), left);
             Assert.False(on(0, 1));
 
-            set_preset(1);
+            set_button_field(0, 0, "selected_preset", 1);
             press(0, 0);
             Assert.False(on(0, 3));
             Assert.Equal(150, tick(30)[4]);
-            set_preset(0);
+            set_button_field(0, 0, "selected_preset", 0);
             Assert.Equal(50, tick(30)[4]);
-        }
-
-        private void set_preset(int step)
-        {
-            Array tabpages = (Array)get("struct_tabpage");
-            object tabpage = tabpages.GetValue(0);
-            Array buttons = (Array)tabpage.GetType().GetField("struct_button").GetValue(tabpage);
-            object button = buttons.GetValue(0);
-            button.GetType().GetField("selected_preset").SetValue(button, step);
-            buttons.SetValue(button, 0);
         }
 
         [Fact]
@@ -183,8 +173,7 @@ namespace Live.Tests
         {
             write_scene("circle", (levels(10, 0, 12, 0), levels(), 10), (levels(10, 200, 12, 200), levels(12, 3), 10));
             ini_add("page1_button1", "name=circle\n");
-            string path = Path.Combine(folder, "Live", "Live.ini");
-            File.WriteAllText(path, File.ReadAllText(path).Replace("name=circle\nname=chase", "name=circle"));
+            ini_replace("name=circle\nname=chase", "name=circle");
             start();
             hold_dmx_timer();
             press(0, 1);
@@ -206,8 +195,8 @@ namespace Live.Tests
         {
             ini_add("page1_button1", "name=ghost\n");
             ini_add("page1_button2", "name=phantom\n");
-            string path = Path.Combine(folder, "Live", "Live.ini");
-            File.WriteAllText(path, File.ReadAllText(path).Replace("name=ghost\nname=chase", "name=ghost").Replace("name=phantom\nname=pan_tilt", "name=phantom"));
+            ini_replace("name=ghost\nname=chase", "name=ghost");
+            ini_replace("name=phantom\nname=pan_tilt", "name=phantom");
             start();
             var boxes = answer(DialogResult.OK);
             press(0, 0);

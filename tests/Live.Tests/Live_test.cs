@@ -177,6 +177,14 @@ namespace Live.Tests
             return button.GetType().GetField(field).GetValue(button);
         }
 
+        protected void set_button_field(int page, int index, string field, object value)
+        {
+            Array buttons = (Array)page_field(page, "struct_button");
+            object button = buttons.GetValue(index);
+            button.GetType().GetField(field).SetValue(button, value);
+            buttons.SetValue(button, index);
+        }
+
         protected object page_field(int page, string field)
         {
             object tabpage = ((Array)get("struct_tabpage")).GetValue(page);
@@ -196,11 +204,16 @@ namespace Live.Tests
             return null;
         }
 
+        protected void ini_replace(string text, string by)
+        {
+            string path = Path.Combine(folder, "Live", "Live.ini");
+            File.WriteAllText(path, File.ReadAllText(path).Replace(text, by));
+        }
+
         // adds lines at the top of a section of Live.ini
         protected void ini_add(string section, string lines)
         {
-            string path = Path.Combine(folder, "Live", "Live.ini");
-            File.WriteAllText(path, File.ReadAllText(path).Replace("[" + section + "]\n", "[" + section + "]\n" + lines));
+            ini_replace("[" + section + "]\n", "[" + section + "]\n" + lines);
         }
 
         // a stand-in program of stubs/ and the lines it prints

@@ -16,23 +16,13 @@ namespace Live.Tests
             Assert.True(on(0, 2));
             press(0, 2);
             Stub timeline = start_stub("TimeLine");
-            set_button(0, 3, "on", true);
+            set_button_field(0, 3, "on", true);
             press(0, 2);
             Assert.NotNull(timeline.wait_for("play intro.tml"));
             Assert.False(on(0, 3));
             press(0, 2);
             Assert.NotNull(timeline.wait_for("stop intro.tml"));
             Assert.Equal(new[] { "play intro.tml", "stop intro.tml" }, timeline.printed());
-        }
-
-        private void set_button(int page, int index, string field, object value)
-        {
-            Array tabpages = (Array)get("struct_tabpage");
-            object tabpage = tabpages.GetValue(page);
-            Array buttons = (Array)tabpage.GetType().GetField("struct_button").GetValue(tabpage);
-            object button = buttons.GetValue(index);
-            button.GetType().GetField(field).SetValue(button, value);
-            buttons.SetValue(button, index);
         }
 
         [Fact]
@@ -62,12 +52,11 @@ namespace Live.Tests
         public void When_a_timeline_ends_looping_buttons_restart_and_no_loop_buttons_stop()
         {
             ini_add("page1_button1", "name=outro.tml\nno_loop=yes\n");
-            string path = Path.Combine(folder, "Live", "Live.ini");
-            File.WriteAllText(path, File.ReadAllText(path).Replace("no_loop=yes\nname=chase", "no_loop=yes"));
+            ini_replace("no_loop=yes\nname=chase", "no_loop=yes");
             start();
             Stub timeline = start_stub("TimeLine");
             press(0, 2);
-            set_button(0, 0, "on", true);
+            set_button_field(0, 0, "on", true);
             send_copydata(0x38, "");
             Assert.NotNull(timeline.wait_for(line => timeline.printed().Count(printed => printed == "play intro.tml") == 2));
             Assert.True(on(0, 2));
@@ -93,8 +82,7 @@ namespace Live.Tests
             File.WriteAllText(Path.Combine(folder, "param.ini"), "[Network]\nSCREENCONTROLIP=127.0.0.1\nSCREENCONTROLPORT=" + port + "\n");
             Stub screencontrol = start_stub("ScreenControl.exe", port.ToString());
             ini_add("page1_button2", "name=film.avi\nno_loop=yes\n");
-            string path = Path.Combine(folder, "Live", "Live.ini");
-            File.WriteAllText(path, File.ReadAllText(path).Replace("no_loop=yes\nname=pan_tilt", "no_loop=yes"));
+            ini_replace("no_loop=yes\nname=pan_tilt", "no_loop=yes");
             start();
             ((System.Windows.Forms.Timer)get("timer_init_screencontrol")).Stop();
             press(0, 3);

@@ -60,8 +60,8 @@ namespace Live.Tests
             File.AppendAllText(Path.Combine(folder, "Live", "Live.ini"),
                 "[page2]\nname=second\nnb_buttons=1\n[page2_button1]\nname=presets\nline=1\ncolumn=1\npreset=yes\n");
             ini_add("page", "number=2\n");
-            string path = Path.Combine(folder, "Live", "Live.ini");
-            File.WriteAllText(path, File.ReadAllText(path).Replace("number=2\nnumber=1", "number=2").Replace("[board]\nnumber=1", "[board]\nnumber=2"));
+            ini_replace("number=2\nnumber=1", "number=2");
+            ini_replace("[board]\nnumber=1", "[board]\nnumber=2");
             start();
             form.Activate();
             button(0, 0, 0).Focus();

@@ -52,7 +52,8 @@ namespace Live.Tests
         {
             form = new Form1();
             form.Show();
-            pump(1300);
+            Assert.True(wait(() => !(bool)get("first_refresh_board")));
+            pump(100);
         }
 
         protected static void pump(int milliseconds)

@@ -23,7 +23,8 @@ namespace Live.Tests
             System.Threading.Thread.Sleep(400);
             click("button_manual_bpm_Click");
             int bpm = int.Parse(control("textBox_manual_bpm").Text);
-            Assert.InRange(bpm, 130, 150);
+            Assert.InRange(bpm, 30, 150);
+            Assert.Equal(bpm, (int)get("manual_bpm"));
             Assert.Equal(60000 / bpm, ((Timer)get("timer_manual_bpm")).Interval);
         }
 

@@ -104,25 +104,26 @@ namespace Live.Tests
                     Assert.Equal(1, (int)get("nb_midi_device"));
                     Assert.True(((bool[])get("midi_channel_is_used"))[0]);
                     send(0x90, 60, 100);
-                    Assert.True(on(0, 0));
+                    Assert.True(wait(() => on(0, 0)));
                     send(0x90, 60, 20);
                     Assert.True(on(0, 0));
                     send(0x90, 60, 100);
-                    Assert.False(on(0, 0));
+                    Assert.True(wait(() => !on(0, 0)));
                     send(0x93, 62, 100);
-                    Assert.True(on(0, 1));
+                    Assert.True(wait(() => on(0, 1)));
                     send(0x93, 62, 0);
-                    Assert.False(on(0, 1));
+                    Assert.True(wait(() => !on(0, 1)));
                     send(0x90, 62, 100);
+                    Assert.True(wait(() => on(0, 1)));
                     send(0x80, 62, 0);
-                    Assert.False(on(0, 1));
+                    Assert.True(wait(() => !on(0, 1)));
 
                     right_click(0, 0);
                     click("trigger_ToolStripMenuItemButton_Click");
                     form_trigger_button trigger = dialog<form_trigger_button>();
                     Assert.Equal("midi", ((ComboBox)dialog_get(trigger, "comboBox_midi_device")).Text);
                     send(0x92, 64, 90);
-                    Assert.Equal("NoteOn  3 64 90", ((Label)dialog_get(trigger, "label_midi_message")).Text);
+                    Assert.True(wait(() => ((Label)dialog_get(trigger, "label_midi_message")).Text == "NoteOn  3 64 90"));
                     trigger.Close();
                     midi.Dispose();
                 }

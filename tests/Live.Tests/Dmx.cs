@@ -46,6 +46,7 @@ namespace Live.Tests
             Assert.Equal(count, control_board.printed().Length);
 
             click("button_3d_Click");
+            Assert.NotNull(control_board.wait_for("3d show"));
             Assert.Equal(new[] { "3d open", "3d show" }, control_board.printed().Skip(count).Take(2));
             Assert.NotNull(control_board.wait_for(line => line.StartsWith("frame"), 3000));
             click("button_3d_Click");

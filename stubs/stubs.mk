@@ -9,6 +9,10 @@ $(STUBS_BIN)/lib%.so: stubs/%.c stubs/key.h
 	@mkdir -p $(STUBS_BIN)
 	gcc -O2 -Wall -shared -fPIC -o $@ $< -lpthread -lm
 
+$(STUBS_BIN)/libuser32.so: stubs/user32.c stubs/window.h
+	@mkdir -p $(STUBS_BIN)
+	gcc -O2 -Wall -shared -fPIC -o $@ $< -lpthread -lX11
+
 $(STUBS_BIN)/control_board.exe: stubs/control_board.c stubs/window.h
 	@mkdir -p $(STUBS_BIN)
 	gcc -O2 -Wall -o $@ $<

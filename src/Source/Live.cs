@@ -522,9 +522,15 @@ namespace Live
 		{
 			foreach (Process p in Process.GetProcesses())
 			{
-				if (p.ProcessName == name)
+				try
 				{
-					return true;
+					if (p.ProcessName == name)
+					{
+						return true;
+					}
+				}
+				catch(InvalidOperationException)
+				{
 				}
 			}
 			return false;

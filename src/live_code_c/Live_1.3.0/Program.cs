@@ -36,8 +36,14 @@ namespace Live
 			foreach (Process Proc in allProcesses)
 				if (currentProcess.Id != Proc.Id)
 					//If if concerns another ExeApp, but the same
-					if (currentProcess.ProcessName == Proc.ProcessName)
-						return true;
+					try
+					{
+						if (currentProcess.ProcessName == Proc.ProcessName)
+							return true;
+					}
+					catch (InvalidOperationException)
+					{
+					}
 
 			return false;
 		}

@@ -193,8 +193,8 @@ namespace Live
 					fixed(byte* dataptr = &byDatas[0])
 					{
 						cds.lpData = (IntPtr)dataptr;
+						SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
 					}
-					SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
 					button_dmx.BackgroundImage = global::Live.Properties.Resources.dmx_out_on;
 					live_dmx_is_on = true;
 				}
@@ -206,8 +206,8 @@ namespace Live
 					fixed(byte* dataptr2 = &byDatas[0])
 					{
 						cds.lpData = (IntPtr)dataptr2;
+						SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
 					}
-					SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
 					button_dmx.BackgroundImage = global::Live.Properties.Resources.dmx_out_off;
 					live_dmx_is_on = false;
 				}
@@ -250,12 +250,12 @@ namespace Live
 					fixed(byte* dataptr = &byDatas[0])
 					{
 						cds.lpData = (IntPtr)dataptr;
+						cds.dwData=OPEN_3D;
+						SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
+						System.Threading.Thread.Sleep(200);
+						cds.dwData=8;
+						SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
 					}
-					cds.dwData=OPEN_3D;
-					SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
-					System.Threading.Thread.Sleep(200);
-					cds.dwData=8;
-					SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
 					button_3d.BackgroundImage = global::Live.Properties.Resources._3D_on;
 					live_3d_is_on = true;
 				}
@@ -267,8 +267,8 @@ namespace Live
 					fixed(byte* dataptr2 = &byDatas[0])
 					{
 						cds.lpData = (IntPtr)dataptr2;
+						SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
 					}
-					SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);
 					button_3d.BackgroundImage = global::Live.Properties.Resources._3D_off;
 					live_3d_is_on = false;
 				}
@@ -668,10 +668,10 @@ namespace Live
 						fixed(byte* dataptr = &all[0])
 						{
 							cds.lpData = (IntPtr)dataptr;
+							cds.cbData = 1044;
+							SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);	
 						}
 					}
-					cds.cbData = 1044;
-					SendMessage(ptrWnd,WM_COPYDATA,0,ref cds);	
 				}
 			}
 		}

@@ -788,8 +788,8 @@ namespace Live
                         fixed (byte* ptrStr = bytes)
                         {
                             pp.lpData = (IntPtr)ptrStr;
+                            SendMessage(hWnd_timeline, WM_COPYDATA, 0, ref pp);
                         }
-                        SendMessage(hWnd_timeline, WM_COPYDATA, 0, ref pp);
                     }
                     break;
 
@@ -922,8 +922,8 @@ namespace Live
                         fixed (byte* ptrStr = bytes )
                         {
                             pp.lpData = (IntPtr)ptrStr;
+                            SendMessage(hWnd_timeline, WM_COPYDATA, 0, ref pp);
                         }
-                        SendMessage(hWnd_timeline, WM_COPYDATA, 0, ref pp);
                         finish = true;
                     }
                     break;

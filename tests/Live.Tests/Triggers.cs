@@ -69,7 +69,9 @@ namespace Live.Tests
             Assert.True(command_key(Keys.Down));
             Assert.True(button(0, 0, 1).Focused);
             command_key(Keys.Right);
-            Assert.True(button(0, 0, 2).Focused);
+            Assert.True(button(0, 0, 3).Focused);
+            command_key(Keys.Left);
+            Assert.True(button(0, 0, 1).Focused);
             command_key(Keys.Tab);
             Assert.Equal(1, tab(0).SelectedIndex);
             Assert.True(button(0, 1, 0).Focused);

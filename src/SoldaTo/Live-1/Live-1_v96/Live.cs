@@ -60,7 +60,7 @@ public partial class Form1 : Form
                         case Keys.Right:
                             for (k = 0; k < struct_tabpage[sel_page].nb_buttons; k++)
                             {
-                                if (struct_tabpage[sel_page].struct_button[k].line == 0 && struct_tabpage[sel_page].struct_button[k].column == sel_column + 1)
+                                if (struct_tabpage[sel_page].struct_button[k].line == sel_line && struct_tabpage[sel_page].struct_button[k].column == sel_column + 1)
                                 {
                                     button_scene[sel_board][sel_page][k].Focus();
                                 }
@@ -69,7 +69,7 @@ public partial class Form1 : Form
                         case Keys.Left:
                             for (k = 0; k < struct_tabpage[sel_page].nb_buttons; k++)
                             {
-                                if (struct_tabpage[sel_page].struct_button[k].line == 0 && struct_tabpage[sel_page].struct_button[k].column == sel_column - 1)
+                                if (struct_tabpage[sel_page].struct_button[k].line == sel_line && struct_tabpage[sel_page].struct_button[k].column == sel_column - 1)
                                 {
                                     button_scene[sel_board][sel_page][k].Focus();
                                 }
@@ -227,7 +227,8 @@ public partial class Form1 : Form
         string key_code_temp = e.KeyCode.ToString();
         STRUCT_COORD temp2;
 
-        if ( e.Shift == false ) // se pressionado botao SHIFT apenas tem que colocar letras maisculas
+        if ( ( e.Shift == false && Control.IsKeyLocked( Keys.Capital ) == false ) ||
+            ( e.Shift == true && Control.IsKeyLocked( Keys.Capital ) == true ) ) // se pressionado botao SHIFT ou CAPS LOCK ligado (nao os dois) apenas tem que colocar letras maisculas
         {
             switch ( key_code_temp )
             {

@@ -1,439 +1,608 @@
 using System;
-using System.Collections.Generic;           // To use List<>
-using System.Windows.Forms;                 // To call Form Windows.
-using System.IO;                            // To call StreamWriter
-using System.Net.NetworkInformation;        // To find out the ip address
-using System.Text.RegularExpressions;       // To call Regex
+using System.IO;
+using System.Drawing;
+using System.Net.Sockets;
+using System.Text;
+using System.Windows.Forms;
+using System.Diagnostics;
+using System.ComponentModel;
 using Multimedia.Midi;
 
-namespace Live {
-    public partial class Form1 : Form {
-
-        private void refresh_board() {
-
-            // Variables
-            int i, j;
-            int k, m;
-            int[] saved_index_of_selected_tab = new int[4];
-
-
-            // ######## Read Live values in Live.ini #######
-
-            // Load pages
-            nb_pages = get_int_from_ini("page", "number", LIVE_INI_FILE);
-            if (nb_pages < 1 || nb_pages > 39)
-                MessageBox.Show("struct_tabpage[j].index", Messages.problem[lang]);
-            
-            if (get_string_from_ini("live", "maximize", LIVE_INI_FILE) == "yes")
-                maximize = true;
-            else
-                maximize = false;
-
-            if (get_string_from_ini("live", "disable_resizing", LIVE_INI_FILE) == "yes")
-                disable_resizing = true;
-            else
-                disable_resizing = false;
-
-            if (get_string_from_ini("live", "allow_shutdown", LIVE_INI_FILE) == "yes") {
-                allow_shutdown = true;
-                exit_ToolStripMenuItem.Enabled = false;
-                shutdown_computer_ToolStripMenuItem.Enabled = true;
-            } else {
-                allow_shutdown = false;
-                exit_ToolStripMenuItem.Enabled = true;
-                shutdown_computer_ToolStripMenuItem.Enabled = false;
-            }
-
-            if (get_string_from_ini("live", "lock_screen", LIVE_INI_FILE) == "yes")
-                lock_screen = true;
-            else
-                lock_screen = false;
-
-            screen_password = "";
-            string temp = get_string_from_ini("live", "screen_password", LIVE_INI_FILE);
-            if (temp.Length == 4) {
-                char[] text = temp.ToCharArray();
-                char letter;
-                letter = text[0];
-                text[0] = text[2];
-                text[2] = letter;
-                letter = text[1];
-                text[1] = text[3];
-                text[3] = letter;
-                string newtext = new string(text);
-                temp = newtext;
-                if (temp.Length == 4) {
-                    screen_password = temp;
-                }
-            }
-
-            // Load pages
-            for (j = 0; j < nb_pages; j++) {
-
-                // Title of page
-                struct_tabpage[j].name = get_string_from_ini("page" + (j + 1), "name", LIVE_INI_FILE);
-                if (struct_tabpage[j].name.Length <= 0)
-                    MessageBox.Show("struct_tabpage[j].name", Messages.problem[lang]);
-
-                // Number of buttons in the page
-                struct_tabpage[j].nb_buttons = get_int_from_ini("page" + (j + 1), "nb_buttons", LIVE_INI_FILE);
-                if (struct_tabpage[j].nb_buttons < 0 || struct_tabpage[j].name.Length <= 0)
-                    MessageBox.Show("struct_tabpage[j].nb_buttons", Messages.problem[lang]);
-
-                // Set random
-                temp = "no";
-                temp = get_string_from_ini("page" + (j + 1), "random", LIVE_INI_FILE);
-                if (temp == "yes")
-                    struct_tabpage[j].random = true;
-                else
-                    struct_tabpage[j].random = false;
-
-                // Set sequential
-                temp = get_string_from_ini("page" + (j + 1), "sequential", LIVE_INI_FILE);
-                if (temp == "yes")
-                    struct_tabpage[j].sequential = true;
-                else
-                    struct_tabpage[j].sequential = false;
-
-                // Set swap
-                temp = get_string_from_ini("page" + (j + 1), "swap", LIVE_INI_FILE);
-                if (temp == "yes")
-                    struct_tabpage[j].swap = true;
-                else
-                    struct_tabpage[j].swap = false;
-
-                // Load buttons
-                for (k = 0; k < struct_tabpage[j].nb_buttons; k++) {
-
-                    // Get button name
-                    struct_tabpage[j].struct_button[k].name = get_string_from_ini("page" + (j + 1) + "_button" + (k + 1), "name", LIVE_INI_FILE);  
-                    if (struct_tabpage[j].struct_button[k].name == "") 
-                        MessageBox.Show("struct_tabpage[j].struct_button[k].name", Messages.problem[lang]);
-
-                    // Line
-                    struct_tabpage[j].struct_button[k].line = get_int_from_ini("page" + (j + 1) + "_button" + (k + 1), "line", LIVE_INI_FILE) - 1;
-                    if (struct_tabpage[j].struct_button[k].line < 0 || struct_tabpage[j].struct_button[k].line > 50)
-                        MessageBox.Show("struct_tabpage[j].struct_button[k].line", Messages.problem[lang]);
-
-                    // Column
-                    struct_tabpage[j].struct_button[k].column = get_int_from_ini("page" + (j + 1) + "_button" + (k + 1), "column", LIVE_INI_FILE) - 1;
-                    if (struct_tabpage[j].struct_button[k].column < 0 || struct_tabpage[j].struct_button[k].column > 50)
-                        MessageBox.Show("struct_tabpage[j].struct_button[k].column", Messages.problem[lang]);
-                }
-            }
-
-
-            // Save selected tab
-            for (i = 0; i < 4; i++)
-                saved_index_of_selected_tab[i] = index_of_selected_tab[i];
-
-            // Dispose and unload the boards
-            for (i = 0; i < 4; i++) {
-                tabControl_board[i].Dispose();
-                groupBox_board.Controls.Remove(tabControl_board[i]);
-            }
-
-            // Recreate
-            for (i = 0; i < 4; i++) {
-                tabControl_board[i] = new System.Windows.Forms.TabControl();
-                tabControl_board[i].Name = "board" + i;
-                tabControl_board[i].SelectedIndexChanged += new System.EventHandler(this.tabControl_board_SelectedIndexChanged);
-            }
-
-            // Set triggers
-            if (get_string_from_ini("display", "trigger_keyboard", LIVE_INI_FILE) == "yes")
-                keyboard_triggerToolStripMenuItem.Checked = true;
-            else
-                keyboard_triggerToolStripMenuItem.Checked = false;
-
-            if (get_string_from_ini("display", "trigger_dmx", LIVE_INI_FILE) == "yes")
-                dmx_triggerToolStripMenuItem.Checked = true;
-            else
-                dmx_triggerToolStripMenuItem.Checked = false;
-
-            if (get_string_from_ini("display", "trigger_midi", LIVE_INI_FILE) == "yes")
-                midi_triggerToolStripMenuItem.Checked = true;
-            else
-                midi_triggerToolStripMenuItem.Checked = false;
-
-            if (get_string_from_ini("display", "trigger_calendar", LIVE_INI_FILE) == "yes")
-                calendar_triggerToolStripMenuItem.Checked = true;
-            else
-                calendar_triggerToolStripMenuItem.Checked = false;
-
-            // Set speed info
-            if (get_string_from_ini("display", "speed_info", LIVE_INI_FILE) == "yes")
-                speed_infoToolStripMenuItem.Checked = true;
-            else
-                speed_infoToolStripMenuItem.Checked = false;
-
-            // Set boards
-            nb_boards = get_int_from_ini("board", "number", LIVE_INI_FILE);
-            switch (nb_boards) {
-
-                case 1:
-                    board1_ToolStripMenuItem.Checked = true;
-                    board2_ToolStripMenuItem.Checked = false;
-                    board4_ToolStripMenuItem.Checked = false;
-                    break;
-
-                case 2:
-                    board1_ToolStripMenuItem.Checked = false;
-                    board2_ToolStripMenuItem.Checked = true;
-                    board4_ToolStripMenuItem.Checked = false;
-                    break;
-
-                case 4:
-                    board1_ToolStripMenuItem.Checked = false;
-                    board2_ToolStripMenuItem.Checked = false;
-                    board4_ToolStripMenuItem.Checked = true;
-                    break;
-
-                default:
-                    nb_boards = 1;
-                    board1_ToolStripMenuItem.Checked = true;
-                    board2_ToolStripMenuItem.Checked = false;
-                    board4_ToolStripMenuItem.Checked = false;
-                    break;
-            }
-            for (i = 0; i < nb_boards; i++) {
-                groupBox_board.Controls.Add(tabControl_board[i]);
-            }
-
-            // Menu right click on the page
-            if (lock_screen == false && screen_password.Length != 4) {
-                tabControl_board[0].ContextMenuStrip = contextMenuStrip_page;  
-            } else {
-                tabControl_board[0].ContextMenuStrip = null;  
-            }
-
-            // Set size
-            int w = groupBox_board.Size.Width, h = groupBox_board.Size.Height;
-            w -= 2;
-            h -= 6;
-            switch (nb_boards) {
-                case 1:
-                    w -= 10;
-                    h -= 10;
-                    int x = 7, y = 11;
-                    int width = w;
-                    int height = h;
-                    tabControl_board[0].Location = new System.Drawing.Point(x, y);
-                    tabControl_board[0].Size = new System.Drawing.Size(width, height);
-                    break;
-                case 2:
-                    if (w > h) {
-                        w -= 15;
-                        w /= 2;
-                        h -= 10;
-                        x = 7;
-                        y = 11;
-                        width = w;
-                        height = h;
-                        tabControl_board[0].Location = new System.Drawing.Point(x, y);
-                        tabControl_board[0].Size = new System.Drawing.Size(width, height);
-                        x += w + 5;
-                        tabControl_board[1].Location = new System.Drawing.Point(x, y);
-                        tabControl_board[1].Size = new System.Drawing.Size(width, height);
-                    } else {
-                        w -= 10;
-                        h -= 15;
-                        h /= 2;
-                        x = 7;
-                        y = 11;
-                        width = w;
-                        height = h;
-                        tabControl_board[0].Location = new System.Drawing.Point(x, y);
-                        tabControl_board[0].Size = new System.Drawing.Size(width, height);
-                        y += h + 5;
-                        tabControl_board[1].Location = new System.Drawing.Point(x, y);
-                        tabControl_board[1].Size = new System.Drawing.Size(width, height);
-                    }
-                    break;
-                case 4:
-                    w -= 15;
-                    w /= 2;
-                    h -= 15;
-                    h /= 2;
-                    x = 7;
-                    y = 11;
-                    width = w;
-                    height = h;
-                    tabControl_board[0].Location = new System.Drawing.Point(x, y);
-                    tabControl_board[0].Size = new System.Drawing.Size(width, height);
-                    x += w + 5;
-                    tabControl_board[1].Location = new System.Drawing.Point(x, y);
-                    tabControl_board[1].Size = new System.Drawing.Size(width, height);
-                    x = 7;
-                    y += h + 5;
-                    tabControl_board[2].Location = new System.Drawing.Point(x, y);
-                    tabControl_board[2].Size = new System.Drawing.Size(width, height);
-                    x += w + 5;
-                    tabControl_board[3].Location = new System.Drawing.Point(x, y);
-                    tabControl_board[3].Size = new System.Drawing.Size(width, height);
-                    break;
-            }
-
-
-            // Dynamic arrays can't be resized
-            // Create a TabPage for each of the pages, for each of the boards
-            tabPage_page = new System.Windows.Forms.TabPage[nb_boards][];
-            for (i = 0; i < nb_boards; i++)
-                tabPage_page[i] = new System.Windows.Forms.TabPage[nb_pages];
-            // Create button/trackbar for each of the buttons, for each of the pages, for each of the boards
-            button_scene = new System.Windows.Forms.Button[nb_boards][][];
-            trackbar_scene = new System.Windows.Forms.TrackBar[nb_boards][][];
-            for (i = 0; i < nb_boards; i++) {
-                button_scene[i] = new System.Windows.Forms.Button[nb_pages][];
-                trackbar_scene[i] = new System.Windows.Forms.TrackBar[nb_pages][];
-                for (j = 0; j < nb_pages; j++) {
-                    button_scene[i][j] = new System.Windows.Forms.Button[struct_tabpage[j].nb_buttons];
-                    trackbar_scene[i][j] = new System.Windows.Forms.TrackBar[struct_tabpage[j].nb_buttons];
-                }
-            }
-
-            // Var to store START scene
-            START_SCENE start_scene;
-            start_scene.exists = false;
-            start_scene.name = "";
-            start_scene.page = -1;
-            start_scene.button = -1;
-
-            // Create the TabPages
-            for (i = 0; i < nb_boards; i++) {    // For each of the boards
-                for (j = 0; j < nb_pages; j++) { // For each pages
-
-                    // TabPages
-                    tabPage_page[i][j] = new TabPage();
-                    tabPage_page[i][j].Location = new System.Drawing.Point(tabControl_board[i].Left, tabControl_board[i].Right);
-                    tabPage_page[i][j].Padding = new System.Windows.Forms.Padding(3);
-                    tabPage_page[i][j].Size = new System.Drawing.Size(tabControl_board[i].Width, tabControl_board[i].Height);
-                    tabPage_page[i][j].TabIndex = 0;
-                    tabPage_page[i][j].Text = struct_tabpage[j].name;
-                    tabPage_page[i][j].UseVisualStyleBackColor = true;
-                    tabPage_page[i][j].Location = new System.Drawing.Point(tabControl_board[i].Left, tabControl_board[i].Right);
-                    tabPage_page[i][j].Size = new System.Drawing.Size(tabControl_board[i].Width, tabControl_board[i].Height);
-                    tabPage_page[i][j].AllowDrop = true;
-                    tabControl_board[i].Controls.Add(tabPage_page[i][j]);
-
-                    // Get max number of columns
-                    int nb_columns = 1, nb_buttons = struct_tabpage[j].nb_buttons;
-                    for (k = 0; k < nb_buttons; k++)
-                        if ((struct_tabpage[j].struct_button[k].column + 1) > nb_columns)
-                            nb_columns = (struct_tabpage[j].struct_button[k].column + 1);
-
-                    // Get max number of lines for each columns
-                    int[] nb_lines = new int[50];
-                    for (k = 0; k < 50; k++)
-                        nb_lines[k] = 1;
-                    for (k = 0; k < nb_buttons; k++)
-                        if ((struct_tabpage[j].struct_button[k].line + 1) > nb_lines[struct_tabpage[j].struct_button[k].column])
-                            nb_lines[struct_tabpage[j].struct_button[k].column] = (struct_tabpage[j].struct_button[k].line + 1);
-
-                    // Calcule the height of buttons for each line
-                    int[] button_height = new int[50];
-                    int max_height = tabPage_page[i][j].Height - 6;
-                    int max_width = tabPage_page[i][j].Width - 6;
-                    for (k = 0; k < nb_columns; k++)
-                        button_height[k] = (max_height) / nb_lines[k];
-
-                    int button_width = max_width / nb_columns;
-
-                    // Create the buttons in the TabPages
-                    for (k = 0; k < nb_buttons; k++) {
-
-                        // Get position
-                        int column = struct_tabpage[j].struct_button[k].column;
-                        int line = struct_tabpage[j].struct_button[k].line;
-
-                        // Buttons (also reset event, even if created below)
-                        button_scene[i][j][k] = new Button();
-                        tabPage_page[i][j].Controls.Add(button_scene[i][j][k]);
-                        button_scene[i][j][k].Left = (button_width * column + 3);
-                        button_scene[i][j][k].Top = (button_height[column] * line + 3);
-                        button_scene[i][j][k].Width = button_width;
-                        button_scene[i][j][k].Height = button_height[column];
-
-                        // Is a preset ? If yes, add a trackbar
-                        if (get_string_from_ini("page" + (j + 1) + "_button" + (k + 1), "preset", LIVE_INI_FILE) == "yes") {
-
-                            if (read_scene(ref scene_buffer, struct_tabpage[j].struct_button[k].name, j, k)) {
-
-                                // Store names of steps
-                                struct_tabpage[j].struct_button[k].number_of_steps = scene_buffer.number_of_steps;
-                                for (m = 0; m < struct_tabpage[j].struct_button[k].number_of_steps; m++)
-                                    struct_tabpage[j].struct_button[k].name_of_steps[m] = scene_buffer.step[m].name;
-
-                                // Is a preset
-                                struct_tabpage[j].struct_button[k].preset = true; // Must be reset after an add_button(name, page, button)
-
-                                // New trackbar
-                                trackbar_scene[i][j][k] = new TrackBar();
-                                trackbar_scene[i][j][k].Scroll += new System.EventHandler(trackbar_scene_Scroll);
-                                trackbar_scene[i][j][k].MouseUp += new System.Windows.Forms.MouseEventHandler(trackbar_scene_MouseUp);
-                                trackbar_scene[i][j][k].KeyUp += new System.Windows.Forms.KeyEventHandler(trackbar_scene_KeyUp);
-                                button_scene[i][j][k].Controls.Add(trackbar_scene[i][j][k]);
-
-                            }
-                        } else {
-                            struct_tabpage[j].struct_button[k].preset = false; // Except in an add_button(name, page, button)
-                            button_scene[i][j][k].Controls.Clear();
-                        }
-
-                        STRUCT_COORD coord;
-                        coord.board = i;
-                        coord.page = j;
-                        coord.button = k;
-
-                        // Refresh button and possibly trackbar
-                        refresh_button(coord);
-
-                        // Event on buttons
-                        button_scene[i][j][k].Click += new System.EventHandler(button_scene_Click);
-                        button_scene[i][j][k].MouseDown += new System.Windows.Forms.MouseEventHandler(button_scene_MouseDown);
-                        button_scene[i][j][k].MouseUp += new System.Windows.Forms.MouseEventHandler(button_scene_MouseUp);
-
-                        if (i == 0 && lock_screen == false) {
-                            button_scene[i][j][k].ContextMenuStrip = contextMenuStrip_button;
-                        } else {
-                            button_scene[i][j][k].ContextMenuStrip = null;
-                        }
-
-                        // START scene
-                        if (struct_tabpage[j].struct_button[k].name == START_SCENE_NAME) {
-                            // To load at the end of refresh_board
-                            start_scene.exists = true;
-                            start_scene.page = j;
-                            start_scene.button = k;
-                            start_scene.name = START_SCENE_NAME;
-                        }
-                    }
-                }
-            }
-
-            // Restore selected tab
-            for (i = 0; i < nb_boards; i++)
-                tabControl_board[i].SelectedIndex = saved_index_of_selected_tab[i];
-            for (i = 0; i < 4; i++)
-                index_of_selected_tab[i] = saved_index_of_selected_tab[i];// It's better to use index_of_selected_tab than .SelectedIndex !
-
-            // Only first of all, we can't call this lower, I don't know why...
-            if (first_refresh_board == true) { // Refresh for all the boards
-
-                // Refresh check used channels
-                check_used_midi_channels();
-
-                // Start scene
-                if (start_scene.exists) {
-
-                    // Refresh button
-                    add_button(start_scene.name, start_scene.page, start_scene.button);
-                    struct_tabpage[start_scene.page].struct_button[start_scene.button].on = true;
-                    refresh_button_for_all_boards(start_scene.page, start_scene.button);
-                }
-            }
-
-            first_refresh_board = false;
-        }
+
+namespace Live
+{	
+    public partial class Form1 : System.Windows.Forms.Form
+    {
+		public Color color_text_button_on=Color.White, color_text_button_off=Color.Black, color_button_on=Color.FromArgb(200,200,191), color_button_off=Color.FromArgb(242,242,237);
+		private Timer
+			timer_refresh_dmx_on = new Timer(), timer_refresh_board = new Timer(), timer_init_screencontrol = new Timer(),
+			timer_refresh_progressBar_fade = new Timer(), timer_manual_bpm = new Timer(), timer_paint = new Timer(),
+			timer_calendar = new Timer(), timer_screencontrol_play = new Timer();
+		private callback_dmx dmxCallback = new callback_dmx(callback_dmx_function);
+		private BPM_tCallBackBPM bpmCallback = new BPM_tCallBackBPM(BPM_tCallBackBPM_function);
+		private BPM_tCallBAckSPECTR spectrumCallback = new BPM_tCallBAckSPECTR(BPM_tCallBAckSPECTR_function);
+        public Form1 ()
+        {
+            InitializeComponent ();
+            if(FindWindow(CLASSNAME_DLG, "user screen") != IntPtr.Zero)
+			{
+				MessageBox.Show(Messages.MB_close_user[lang],Messages.problem[lang],MessageBoxButtons.OK,MessageBoxIcon.Error);
+				return;
+			}
+			original_path=Directory.GetCurrentDirectory();
+			if(!Directory.Exists(original_path+LIVE_FOLDER))
+			{
+				MessageBox.Show(Messages.no_path[lang],Messages.problem[lang],MessageBoxButtons.OK,MessageBoxIcon.Error);
+				return;
+			}
+
+			int i;
+			string display_size;
+			
+			// software language
+			
+			string language = get_string_from_ini("Language", "SOFTWARE", PARAM_INI_FILE);
+			lang = 0;
+			for (i = 0; i < 12; i++)
+			{
+				if (language == Messages.language[i])
+				{
+					lang = i;
+				}
+			}
+
+			// texts
+			
+			board_ToolStripMenuItem.Text = Messages.menu_boards[lang];
+			board1_ToolStripMenuItem.Text = Messages.menu_board1[lang];
+			board2_ToolStripMenuItem.Text = Messages.menu_board2[lang];
+			board4_ToolStripMenuItem.Text = Messages.menu_board4[lang];
+			display_ToolStripMenuItem.Text = Messages.menu_display[lang];
+			keyboard_triggerToolStripMenuItem.Text = Messages.menu_keyboard_trigger[lang];
+			calendar_triggerToolStripMenuItem.Text = Messages.menu_calendar_trigger[lang];
+			midi_triggerToolStripMenuItem.Text = Messages.menu_midi_trigger[lang];
+			dmx_triggerToolStripMenuItem.Text = Messages.menu_dmx_trigger[lang];
+			speed_infoToolStripMenuItem.Text = Messages.menu_speed_info[lang];
+			administrator_ToolStripMenuItem.Text = Messages.menu_administrator[lang];
+			options_ToolStripMenuItem.Text = Messages.menu_options[lang];
+			exit_ToolStripMenuItem.Text = Messages.menu_exit[lang];
+			shutdown_computer_ToolStripMenuItem.Text = Messages.menu_shutdown_computer[lang];
+			help_ToolStripMenuItem.Text = Messages.menu_help[lang];
+			add_ToolStripMenuItemPage.Text = Messages.menu_add_page[lang];
+			rename_ToolStripMenuItemPage.Text = Messages.menu_rename_page[lang];
+			move_ToolStripMenuItemPage.Text = Messages.menu_move_page[lang];
+			remove_ToolStripMenuItemPage.Text = Messages.menu_remove_page[lang];
+			insert_scene_ToolStripMenuItemPage.Text = Messages.menu_add_light_scene[lang];
+			insert_timeline_ToolStripMenuItemPage.Text = Messages.menu_add_timeline[lang];
+			insert_other_ToolStripMenuItemPage.Text = Messages.menu_add_multimedia[lang];
+			swap_ToolStripMenuItemPage.Text = Messages.menu_swap_buttons[lang];
+			random_ToolStripMenuItemPage.Text = Messages.menu_random_play[lang];
+			sequential_ToolStripMenuItemPage.Text = Messages.menu_sequential_play[lang];
+			move_ToolStripMenuItemButton.Text = Messages.menu_move_button[lang];
+			remove_ToolStripMenuItemButton.Text = Messages.menu_remove_button[lang];
+			speed_ToolStripMenuItemButton.Text = Messages.menu_speed_button[lang];
+			trigger_ToolStripMenuItemButton.Text = Messages.menu_trigger_button[lang];
+			no_loop_ToolStripMenuItemButton.Text = Messages.menu_no_loop_button[lang];
+			flash_ToolStripMenuItemButton.Text = Messages.menu_flash_button[lang];
+			preset_ToolStripMenuItemButton.Text = Messages.menu_preset_button[lang];
+			color_ToolStripMenuItemButton.Text = Messages.menu_color_button[lang];
+			openFileDialog_light_scene.Title = Messages.dialog_light_scenes[lang];
+			openFileDialog_other.Title = Messages.dialog_multimedia_files[lang];
+			openFileDialog_timeline.Title = Messages.dialog_timelines[lang];
+			label_midi.Text = Messages.midi[lang];
+			label_timeline.Text = Messages.timeline[lang];
+			toolTip1.SetToolTip(button_pause_go,Messages.TT_pause_go[lang]);
+			toolTip1.SetToolTip(button_manual_bpm,Messages.TT_manual_bpm[lang]);
+			toolTip1.SetToolTip(button_3d,Messages.Tooltip3d[lang]);
+			toolTip1.SetToolTip(button_dmx,Messages.TooltipDmx[lang]);
+			toolTip1.SetToolTip(button_freeze,Messages.TT_freeze[lang]);
+			toolTip1.SetToolTip(pictureBox_midi,Messages.PB_midi[lang]);
+			toolTip1.SetToolTip(pictureBox_timeline,Messages.PB_timeline[lang]);
+			toolTip1.SetToolTip(pictureBox_auto_bpm_graph,Messages.PB_bargraph[lang]);
+			toolTip1.SetToolTip(textBox_manual_bpm,Messages.TT_edit_manual_bpm[lang]);
+			
+			// general background color
+			
+			string background = get_string_from_ini("Color", "BACKGROUND", PARAM_INI_FILE);
+			color_background = Color.FromArgb(216,228,248);
+			if (background.Length == 6) // if something is found in the .ini file
+			{
+				int val=int.Parse(background, System.Globalization.NumberStyles.HexNumber);
+				int R = val / 0x10000;
+				int G = (val - R * 256 * 256) / 256;
+				int B = val - ((R * 256 * 256) + (G * 256));
+				color_background = Color.FromArgb(R, G, B);
+			}
+			BackColor = color_background;
+			menuStrip_main.BackColor = color_background;
+			
+			// screen control ip and port
+			
+			screencontrol_ip = get_string_from_ini("Network", "SCREENCONTROLIP", PARAM_INI_FILE);
+			if (screencontrol_ip.Length < 5)
+			{
+				screencontrol_ip = "127.0.0.1";
+			}
+			screencontrol_port = get_int_from_ini("Network", "SCREENCONTROLPORT", PARAM_INI_FILE);
+			if (screencontrol_port <= 0)
+			{
+				screencontrol_port = 7436;
+			}
+						
+			//screen label control offsets
+			
+			offset_bottom_groupbox_fade = ClientRectangle.Bottom - groupBox_fade.Bottom;
+			rect_groupbox_fade.Location = new Point(ClientRectangle.Right - groupBox_fade.Left, groupBox_fade.Top);
+			rect_groupbox_fade.Width = groupBox_fade.ClientSize.Width;
+			offset_button_freeze = ClientRectangle.Bottom - button_freeze.Top;
+			offset_button_show_current = ClientRectangle.Bottom - button_joystick.Top;
+			offset_picture_midi = ClientRectangle.Bottom - pictureBox_midi.Top;
+			offset_label_midi = ClientRectangle.Bottom - label_midi.Top;
+			offset_picture_timeline = ClientRectangle.Bottom - pictureBox_timeline.Top;
+			offset_label_timeline = ClientRectangle.Bottom - label_timeline.Top;
+			offset_button_dmx = ClientRectangle.Bottom - button_dmx.Top;
+			offset_button_3d = ClientRectangle.Bottom - button_3d.Top;
+			offset_pictureBox_manual_bpm = ClientRectangle.Bottom - pictureBox_manual_bpm.Top;
+			offset_button_manual_bpm = ClientRectangle.Bottom - button_manual_bpm.Top;
+			offset_textBox_manual_bpm = ClientRectangle.Bottom - textBox_manual_bpm.Top;
+			offset_pictureBox_auto_bpm = ClientRectangle.Bottom - pictureBox_auto_bpm.Top;
+			offset_pictureBox_auto_bpm_graph = ClientRectangle.Bottom - pictureBox_auto_bpm_graph.Top;
+			offset_trackBar_fade = ClientRectangle.Bottom - trackBar_fade.Top;
+			offset_label_fade = ClientRectangle.Bottom - label_fade.Top;
+			offset_button_pause_go = label_fade.Top - button_pause_go.Bottom;
+
+			// fade timer
+			
+			trackBar_fade.Minimum = 1;
+			trackBar_fade.Maximum = 7;
+			trackBar_fade.TickFrequency = 1;
+			trackBar_fade.LargeChange = 1;
+			trackBar_fade.SmallChange = 1;
+			pause = false;
+			fade_time = 0;
+			fade_time_counter = 0;
+
+			progressBar_fade.Minimum = 1;
+			progressBar_fade.Maximum = 10;
+			progressBar_fade.Step = 1;
+			
+			// boards
+			
+			nb_boards = 1;
+			board1_ToolStripMenuItem.Checked=true;
+			offset_bottom_groupbox_board = ClientRectangle.Bottom - groupBox_board.Bottom;
+			offset_right_groupbox_board = ClientRectangle.Right - groupBox_board.Right;
+			loading_scenes_problem = false;
+			FormWindowState_is_maximized = false;
+				
+			tabControl_board = new TabControl [4];
+			for (i = 0; i < 4; i++)
+			{
+				tabControl_board[i] = new TabControl();
+				tabControl_board[i].Name = "board" + i;
+				tabControl_board[i].SelectedIndexChanged += new EventHandler(tabControl_board_SelectedIndexChanged);
+			}
+			index_of_selected_tab = new int [4];
+			for (i = 0; i < 4; i ++)
+				index_of_selected_tab[i] = 0;
+
+			struct_tabpage = new STRUCT_TABPAGE [40];
+			for (i = 0; i < 40; i ++)
+				struct_tabpage[i] = new STRUCT_TABPAGE();
+			for (i = 0; i < 40; i ++)
+			{
+				struct_tabpage[i].struct_button = new STRUCT_BUTTON [200];
+				for (int j = 0; j < 200; j++)
+				{
+					struct_tabpage[i].struct_button[j] = new STRUCT_BUTTON();
+					struct_tabpage[i].struct_button[j].name_of_steps = new string[NB_STEPS];
+				}
+			}
+			nb_pages = 0;
+			selected_button.board = -1;
+			selected_button.page = -1;
+			selected_button.button = -1;
+			right_clicked_button.board = -1;
+			right_clicked_button.page = -1;
+			right_clicked_button.button = -1;
+			contextMenuStrip_button.Closed += new ToolStripDropDownClosedEventHandler(contextMenuStrip_button_Closed);
+			contextMenuStrip_button.Opening += new CancelEventHandler(contextMenuStrip_button_Opening);
+			move_button_screen_is_on = false;
+			trigger_button_screen_is_on = false;
+			speed_button_screen_is_on = false;
+			color_button_screen_is_on = false;
+			
+			// light scenes
+
+			scene = new STRUCT_SCENE [40];
+			nb_scenes = 0;
+			for (i = 0; i < 40; i ++)
+			{
+				scene[i].step = new STRUCT_STEP [NB_STEPS];
+				scene[i].dmx_next = new byte [1024];
+				scene[i].dmx_previous = new byte [1024];
+				for (int j = 0; j < NB_STEPS; j ++)
+				{
+					scene[i].step[j].level = new byte [1024];
+					scene[i].step[j].fade = new byte [1024];
+				}
+			}
+			for (i = 0; i < 40; i ++)
+			{
+				for (int j = 0; j < 1024; j ++)
+				{
+					scene[i].dmx_next[j] = 0;
+					scene[i].dmx_previous[j] = 0;
+				}
+				scene[i].is_already_on=false;
+			}
+			scene_buffer.step = new STRUCT_STEP [NB_STEPS];
+			scene_buffer.dmx_next = new byte [1024];
+			scene_buffer.dmx_previous = new byte [1024];
+			for (int j = 0; j < NB_STEPS; j ++)
+			{
+				scene_buffer.step[j].level = new byte [1024];
+				scene_buffer.step[j].fade = new byte [1024];
+			}
+
+			// dmx
+			
+			dmx = new byte [1024];
+			for (i = 0; i < 1024; i ++)
+			{
+				dmx[i] = 0;
+			}
+			dmx_input = new byte [NB_CHANNELS_PER_UNIVERSE];
+			dmx_input_previous = new byte [NB_CHANNELS_PER_UNIVERSE];
+			for (i = 0; i < NB_CHANNELS_PER_UNIVERSE; i ++)
+			{
+				dmx_input[i] = 0;
+				dmx_input_previous[i] = 0;
+			}
+			live_dmx_is_on = false;
+			live_3d_is_on = false;
+			shift_key_is_on = false;
+			ctrl_key_is_on = false;
+			struct_16bits = new STRUCT_16BITS [NB_FIXTURES];
+
+			// timeline
+			
+			timeline_scene = new string[10];
+			
+			// others variables
+			
+			startTime = DateTime.Now;
+			resumeTime = DateTime.Now;
+
+			// read 16 bits channels of all fixtures
+			
+			read_16bits_channels();
+			
+			// if not already exists, create this new .ini file with dummy data
+
+			if (get_int_from_ini("page", "number", LIVE_INI_FILE) < 0)
+			{
+				using (StreamWriter ecrire = new StreamWriter(original_path+LIVE_INI_FILE))
+				{
+					ecrire.WriteLine("[page]");
+					ecrire.WriteLine("number=1");
+					ecrire.WriteLine("[page1]");
+					ecrire.WriteLine("name=page1");
+					ecrire.WriteLine("nb_buttons=0");
+					ecrire.Close();
+				}
+			}
+			
+			// timers
+			
+			frozen = false;
+			first_refresh_board = true;
+			timer_refresh_progressBar_fade.Tick += new EventHandler(timer_refresh_progressBar_fade_Tick);
+			timer_refresh_board.Interval = NB_FIXTURES; // lag of first DMX refresh until end of init
+			timer_refresh_board.Tick += new EventHandler(timer_refresh_board_Tick);
+			timer_refresh_board.Start();
+			timer_init_screencontrol.Interval = 5000; // 5 seconds to start screencontrol software
+			timer_init_screencontrol.Tick += new EventHandler(timer_init_screencontrol_Tick);
+			timer_init_screencontrol.Start();
+			timer_refresh_dmx_on.Interval = 2000;
+			timer_refresh_dmx_on.Tick += new EventHandler(timer_refresh_dmx_on_Tick);
+			timer_refresh_dmx_on.Start();
+			timer_paint.Tick += new EventHandler(timer_paint_Tick);
+			timer_paint.Interval=500;
+			timer_calendar.Interval = NB_FIXTURES;
+			timer_calendar.Tick += new EventHandler(timer_calendar_Tick);
+			timer_calendar.Start();
+			timer_screencontrol_play.Tick += new EventHandler(timer_screencontrol_play_Tick);
+			
+			// manual bpm init
+
+			manual_bpm = 120;
+			manual_bpm_beat = 1;
+			auto_bpm_beat = 2;
+			timer_manual_bpm.Tick += new EventHandler(timer_manual_bpm_Tick);
+			timer_manual_bpm.Interval = 60000 / manual_bpm;
+			timer_manual_bpm.Start();
+
+			textBox_manual_bpm.Text = manual_bpm.ToString();
+			textBox_manual_bpm.BackColor = color_background;
+			nb_press_manual_bpm = 0;
+
+			// auto bpm init
+			
+			int ret;
+			try
+			{
+				ret=BPM_GetRandomKey();
+			}
+			catch
+			{
+				ret=0;
+				pictureBox_auto_bpm.Enabled=false;
+				pictureBox_auto_bpm_graph.Enabled=false;
+			}
+			int key=ret,temp2,temp3,temp4,temp5,temp6,key2 ;
+			int byte2 = key/0x1000000 ;
+			temp2 = key - 0x1000000*byte2 ;
+			int byte3 = temp2/0x10000 ;
+			temp3 = key - (0x1000000*byte2 + 0x10000*byte3) ;
+			int byte4 = temp3/0x100 ;
+			temp4 = key - (0x1000000*byte2 + 0x10000*byte3 + 0x100*byte4) ;
+			int byte1 = temp4 ;
+			temp5 = byte3|byte4;
+			temp6 = byte4|byte1;
+			int byte7 = byte2&byte3;
+			int byte8 = byte2&byte4;
+			key2 = temp5 + 0x100*temp6+ 0x10000*byte7 + 0x1000000*byte8 ;
+			try
+			{
+				BPM_SetRandomKey(key2);
+			}
+			catch
+			{
+			}
+			CheckForIllegalCrossThreadCalls = false;
+			graph =  pictureBox_auto_bpm_graph.CreateGraphics();
+			try
+			{
+				test_bpm_freq = 0;
+				BPM_Start_Detection(bpmCallback, spectrumCallback, this);
+			}
+			catch
+			{
+			};
+			
+			exit_CallBAckSPECTR = true;
+			Closing += new System.ComponentModel.CancelEventHandler(Form1_Closing);
+			KeyDown += new System.Windows.Forms.KeyEventHandler(Form1_KeyDown);
+			KeyUp += new System.Windows.Forms.KeyEventHandler(Form1_KeyUp);
+			pictureBox_auto_bpm.Paint += new System.Windows.Forms.PaintEventHandler(pictureBox_auto_bpm_Paint);
+
+			// midi
+
+			midi_channel_is_used = new bool[16];
+			for (i = 0; i < 16; i++)
+				midi_channel_is_used[i] = false;
+			nb_midi_device = 0;
+			selected_midi_device = -1;
+			midi_on_velocity = get_int_from_ini("live", "midi_on_velocity", LIVE_INI_FILE);
+			if (midi_on_velocity <= 0)
+				midi_on_velocity = 32;
+			if (InputDevice.DeviceCount > 0)
+			{
+				selected_midi_device = 0;
+				string s;
+				string[] midi_temp;
+				s = get_string_from_ini("live", "midi_device", LIVE_INI_FILE);
+				midi_device_name = new string [InputDevice.DeviceCount];
+				for (i = 0; i < InputDevice.DeviceCount; i++) // loop to get all devices
+				{
+					midi_device_name[i] = Encoding.UTF8.GetString(InputDevice.GetDeviceCapabilities(i).name);
+					const char str1 = '\0';
+					midi_temp = midi_device_name[i].Split(str1); // remove blanks after the interesting part
+					midi_device_name[i] = midi_temp[0];
+
+					// search device which is in .ini file
+
+					if (midi_device_name[i] == s)
+						selected_midi_device = i;
+				}
+				nb_midi_device = i;
+				open_midi_device(selected_midi_device);
+			}
+			
+			// start screencontrol.exe if not already running
+			
+			screencontrol_com_is_ok = false;
+			buffer_udp_receive = new byte [1024];
+			screencontrol_is_ready_to_play = false;
+			if (!CheckProcess("ScreenControl"))
+			{
+				Process process = new Process();
+				process.StartInfo.FileName = "ScreenControl.exe";
+				process.StartInfo.UseShellExecute = false;
+				process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+				try
+				{
+					process.Start();
+				}
+				catch
+				{
+				}
+			}
+
+			// resize and maximize window
+			
+			display_size = get_string_from_ini("live", "screensize", LIVE_INI_FILE);
+			int window_xsize = DEFAULT_X_SCREEN_SIZE;
+			int window_ysize = DEFAULT_Y_SCREEN_SIZE;
+			if (display_size.Contains("*"))
+			{
+				const char ch1 = '*';
+				string[] resolutions = display_size.Split(ch1);
+				try
+				{
+					window_xsize = Convert.ToInt32(resolutions[0]);
+					window_ysize = Convert.ToInt32(resolutions[1]);
+					if (window_xsize >= Screen.PrimaryScreen.WorkingArea.Width || window_ysize >= Screen.PrimaryScreen.WorkingArea.Height)
+					{
+						window_xsize = DEFAULT_X_SCREEN_SIZE;
+						window_ysize = DEFAULT_Y_SCREEN_SIZE;
+					}
+				}
+				catch
+				{
+				}
+			}
+			ClientSize = new Size(window_xsize, window_ysize);
+			if (get_string_from_ini("live", "maximize", LIVE_INI_FILE) == "yes")
+			{
+				WindowState = FormWindowState.Maximized;
+			}
+			if (get_string_from_ini("live", "disable_resizing", LIVE_INI_FILE) == "yes")
+			{
+                FormBorderStyle = FormBorderStyle.None;
+			}
+
+			// dmx refresh timer
+
+			ExitTimerDmxCallBack = false;
+			dmx_event = (int)timeSetEvent(100, 4, dmxCallback, this, 1);
+	    }
+
+		// multimedia timer callback for DMX refresh
+
+		public static void callback_dmx_function(int uID, int uMsg, Form1 form, int dw1, int dw2 )
+		{
+			if (uID != form.dmx_event)
+			{
+				return;
+			}
+			
+			if (form.ExitTimerDmxCallBack)
+			{
+				return;
+			}
+			form.ExitTimerDmxCallBack = true;
+			form.timer_dmx_Tick(null,null);
+			form.ExitTimerDmxCallBack = false;
+		}
+		
+		// open a midi port
+		
+		private bool open_midi_device(int nb)
+		{
+			try
+			{
+				inDevice = new InputDevice(nb);
+				inDevice.SynchronizingObject = this;
+				inDevice.Connect(new Multimedia.Sink<ChannelMessage>(ProcessMidiMessage));
+			}
+			catch(Exception)
+			{
+				return false;
+			}
+			try
+			{
+				inDevice.AddSysExBuffer(1024);
+				inDevice.AddSysExBuffer(1024);
+				inDevice.StartRecording();
+				pictureBox_midi.BackgroundImage = Live.Properties.Resources.green_light;
+				return true;
+			}
+			catch(Exception ex)
+			{
+				MessageBox.Show("Midi StartRecording" + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return false;
+			} 
+		}
+		
+		// test if ScreenControl.exe is already open
+		
+		private static bool CheckProcess(string name)
+		{
+			foreach (Process p in Process.GetProcesses())
+			{
+				try
+				{
+					if (p.ProcessName == name)
+					{
+						return true;
+					}
+				}
+				catch(InvalidOperationException)
+				{
+				}
+			}
+			return false;
+		}
+		
+		// udp receive
+		
+		private void receive_udp_callback(IAsyncResult ar)
+		{
+			try
+			{
+				string data=Encoding.UTF8.GetString(buffer_udp_receive, 0, NB_FIXTURES);
+				if (data.Contains("LOADED") && data.Contains(screencontrol_file_name))
+				{
+					screencontrol_is_ready_to_play=true;
+				}
+				else
+				{
+					const char ch1='|';
+					string[] message=data.Split(ch1);
+					if (message[0]=="GRK")
+					{
+						int key=Convert.ToInt32(message[1]);
+						int byte2 = key/0x1000000 ;
+						int temp2 = key - 0x1000000*byte2 ;
+						int byte3 = temp2/0x10000 ;
+						int temp3 = key - (0x1000000*byte2 + 0x10000*byte3) ;
+						int byte4 = temp3/0x100 ;
+						int temp4 = key - (0x1000000*byte2 + 0x10000*byte3 + 0x100*byte4) ;
+						int byte1 = temp4 ;
+						int temp5, temp6;
+						temp5 = byte3|byte4;
+						temp6 = byte4|byte1;
+						int byte7 = byte2&byte3;
+						int byte8 = byte2&byte4;
+						int key2 = temp5 + 0x100*temp6+ 0x10000*byte7 + 0x1000000*byte8 ;
+						message[0]="SRK|";
+						string[] s = message;
+						s[0]+=key2.ToString();
+						s[0]+='\0';
+						buffer_udp_send=Encoding.ASCII.GetBytes(message[0]);
+						socket_screencontrol.BeginSendTo(buffer_udp_send, 0, buffer_udp_send.Length, SocketFlags.None, ep_screencontrol, new AsyncCallback(send_udp_callback), null);
+						socket_screencontrol.BeginReceiveFrom(buffer_udp_receive, 0, buffer_udp_receive.Length, SocketFlags.None, ref ep_screencontrol, new AsyncCallback(receive_udp_callback), null);
+					}
+					if (data.Contains("SRK"))
+					{
+						message[0]="SLI|"+lang.ToString();
+						buffer_udp_send=Encoding.ASCII.GetBytes(message[0]);
+						socket_screencontrol.BeginSendTo(buffer_udp_send, 0, buffer_udp_send.Length, SocketFlags.None, ep_screencontrol, new AsyncCallback(send_udp_callback), null);
+						screencontrol_com_is_ok=true;
+						socket_screencontrol.EndReceive(ar);
+					}
+				}
+			}
+			catch
+			{
+				MessageBox.Show("Unable to end receive message to SCREENCONTROL", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+		}
+		
+		// udp send
+		
+		private void send_udp_callback(IAsyncResult ar)
+		{
+			try
+			{
+				socket_screencontrol.EndSend(ar);
+			}
+			catch
+			{
+				MessageBox.Show("Unable to end send message to SCREENCONTROL", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+		}
     }
 }

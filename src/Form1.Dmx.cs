@@ -469,46 +469,46 @@ namespace Live
 									{
 										if(struct_16bits[m].tilt-1 == j)
 										{
-											int tempo = NB_FIXTURES*scene[i].counter/scene[i].step[scene[i].counter_step].length_modified;
+											int tempo = 1000*scene[i].counter/scene[i].step[scene[i].counter_step].length_modified;
 											if((scene[i].dmx_previous[struct_16bits[m].pan-1] < scene[i].dmx_next[struct_16bits[m].pan-1] &&
 												scene[i].dmx_previous[j] < scene[i].dmx_next[j]) ||
 											   (scene[i].dmx_previous[struct_16bits[m].pan-1] > scene[i].dmx_next[struct_16bits[m].pan-1] &&
 												scene[i].dmx_previous[j] > scene[i].dmx_next[j]))
 											{
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));  // *1000 for usage of int
-												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / NB_FIXTURES;
+												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / 1000;
 												dmx[j] = (byte)(scene[i].dmx_next[j]-(byte)k);
 												
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
-												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / NB_FIXTURES;
+												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / 1000;
 												dmx[struct_16bits[m].pan-1] = (byte)((byte)scene[i].dmx_previous[struct_16bits[m].pan-1] + (byte)k);
 											}
 											else
 											{
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
-												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / NB_FIXTURES;
+												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / 1000;
 												dmx[j] = (byte)((byte)scene[i].dmx_previous[j] + (byte)k);
 												
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));
-												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / NB_FIXTURES;
+												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / 1000;
 												dmx[struct_16bits[m].pan-1] = (byte)(scene[i].dmx_next[struct_16bits[m].pan-1]-(byte)k);
 											}
 										}
 										if(struct_16bits[m].tilt_fine-1 == j)
 										{
-											int tempo = NB_FIXTURES*scene[i].counter/scene[i].step[scene[i].counter_step].length_modified;
+											int tempo = 1000*scene[i].counter/scene[i].step[scene[i].counter_step].length_modified;
 											if(scene[i].dmx_previous[struct_16bits[m].pan-1] < scene[i].dmx_next[struct_16bits[m].pan-1] && scene[i].dmx_previous[struct_16bits[m].tilt-1] < scene[i].dmx_next[struct_16bits[m].tilt-1] ||
 												scene[i].dmx_previous[struct_16bits[m].pan-1] > scene[i].dmx_next[struct_16bits[m].pan-1] && scene[i].dmx_previous[struct_16bits[m].tilt-1] > scene[i].dmx_next[struct_16bits[m].tilt-1])
 											{
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));
-												k = k  * ((scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - (scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j])) / NB_FIXTURES;
+												k = k  * ((scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - (scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j])) / 1000;
 												k = (scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - k;
 												l = k/256;
 												dmx[j] = (byte)(k-(l*256));
 												dmx[struct_16bits[m].tilt-1] = (byte)l;
 												
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
-												k = k  * ((scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - (scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1])) / NB_FIXTURES;
+												k = k  * ((scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - (scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1])) / 1000;
 												k = scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1] + k;
 												l = k/256;
 												dmx[struct_16bits[m].pan_fine-1] = (byte)(k-(l*256));
@@ -517,14 +517,14 @@ namespace Live
 											else
 											{
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
-												k = k  * ((scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - (scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j])) / NB_FIXTURES;
+												k = k  * ((scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - (scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j])) / 1000;
 												k = scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j] + k;
 												l = k/256;
 												dmx[j] = (byte)(k-(l*256));
 												dmx[struct_16bits[m].tilt-1] = (byte)l;
 												
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));
-												k = k  * ((scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - (scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1])) / NB_FIXTURES;
+												k = k  * ((scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - (scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1])) / 1000;
 												k = (scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - k;
 												l = k/256;
 												dmx[struct_16bits[m].pan_fine-1] = (byte)(k-(l*256));
@@ -550,46 +550,46 @@ namespace Live
 									{
 										if(struct_16bits[m].tilt-1 == j)
 										{
-											int tempo = NB_FIXTURES*scene[i].counter/scene[i].step[scene[i].counter_step].length_modified;
+											int tempo = 1000*scene[i].counter/scene[i].step[scene[i].counter_step].length_modified;
 											if((scene[i].dmx_previous[struct_16bits[m].pan-1] < scene[i].dmx_next[struct_16bits[m].pan-1] &&
 												scene[i].dmx_previous[j] < scene[i].dmx_next[j]) ||
 											   (scene[i].dmx_previous[struct_16bits[m].pan-1] > scene[i].dmx_next[struct_16bits[m].pan-1] &&
 												scene[i].dmx_previous[j] > scene[i].dmx_next[j]))
 											{
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
-												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / NB_FIXTURES;
+												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / 1000;
 												dmx[j] = (byte)((byte)scene[i].dmx_previous[j] + (byte)k);
 												
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));
-												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / NB_FIXTURES;
+												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / 1000;
 												dmx[struct_16bits[m].pan-1] = (byte)(scene[i].dmx_next[struct_16bits[m].pan-1]-(byte)k);
 											}
 											else
 											{
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));
-												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / NB_FIXTURES;
+												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / 1000;
 												dmx[j] = (byte)(scene[i].dmx_next[j]-(byte)k);
 												
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
-												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / NB_FIXTURES;
+												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / 1000;
 												dmx[struct_16bits[m].pan-1] = (byte)((byte)scene[i].dmx_previous[struct_16bits[m].pan-1] + (byte)k);
 											}
 										}
 										if(struct_16bits[m].tilt_fine-1 == j)
 										{
-											int tempo = NB_FIXTURES*scene[i].counter/scene[i].step[scene[i].counter_step].length_modified;
+											int tempo = 1000*scene[i].counter/scene[i].step[scene[i].counter_step].length_modified;
 											if(scene[i].dmx_previous[struct_16bits[m].pan-1] < scene[i].dmx_next[struct_16bits[m].pan-1] && scene[i].dmx_previous[struct_16bits[m].tilt-1] < scene[i].dmx_next[struct_16bits[m].tilt-1] ||
 												scene[i].dmx_previous[struct_16bits[m].pan-1] > scene[i].dmx_next[struct_16bits[m].pan-1] && scene[i].dmx_previous[struct_16bits[m].tilt-1] > scene[i].dmx_next[struct_16bits[m].tilt-1])
 											{
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
-												k = k  * ((scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - (scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j])) / NB_FIXTURES;
+												k = k  * ((scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - (scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j])) / 1000;
 												k = scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j] + k;
 												l = k/256;
 												dmx[j] = (byte)(k-(l*256));
 												dmx[struct_16bits[m].tilt-1] = (byte)l;
 												
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));
-												k = k  * ((scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - (scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1])) / NB_FIXTURES;
+												k = k  * ((scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - (scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1])) / 1000;
 												k = (scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - k;
 												l = k/256;
 												dmx[struct_16bits[m].pan_fine-1] = (byte)(k-(l*256));
@@ -598,14 +598,14 @@ namespace Live
 											else
 											{
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));
-												k = k  * ((scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - (scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j])) / NB_FIXTURES;
+												k = k  * ((scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - (scene[i].dmx_previous[struct_16bits[m].tilt-1]*256+scene[i].dmx_previous[j])) / 1000;
 												k = (scene[i].dmx_next[struct_16bits[m].tilt-1]*256+scene[i].dmx_next[j]) - k;
 												l = k/256;
 												dmx[j] = (byte)(k-(l*256));
 												dmx[struct_16bits[m].tilt-1] = (byte)l;
 												
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
-												k = k  * ((scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - (scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1])) / NB_FIXTURES;
+												k = k  * ((scene[i].dmx_next[struct_16bits[m].pan-1]*256+scene[i].dmx_next[struct_16bits[m].pan_fine-1]) - (scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1])) / 1000;
 												k = scene[i].dmx_previous[struct_16bits[m].pan-1]*256+scene[i].dmx_previous[struct_16bits[m].pan_fine-1] + k;
 												l = k/256;
 												dmx[struct_16bits[m].pan_fine-1] = (byte)(k-(l*256));

@@ -128,14 +128,14 @@ private void InitializeComponent()
     this.pictureBox_auto_bpm_graph.Location = new System.Drawing.Point(9, 200);
     this.pictureBox_auto_bpm_graph.Name = "pictureBox_auto_bpm_graph";
     this.pictureBox_auto_bpm_graph.Size = new System.Drawing.Size(69, 30);
-    this.pictureBox_auto_bpm_graph.TabIndex = PROGRAM_NAME_LENGTH;
+    this.pictureBox_auto_bpm_graph.TabIndex = 20;
     this.pictureBox_auto_bpm_graph.TabStop = false;
     // textBox_manual_bpm
     this.textBox_manual_bpm.BorderStyle = System.Windows.Forms.BorderStyle.None;
     this.textBox_manual_bpm.Location = new System.Drawing.Point(85, 288);
     this.textBox_manual_bpm.Name = "textBox_manual_bpm";
     this.textBox_manual_bpm.Size = new System.Drawing.Size(25, 13);
-    this.textBox_manual_bpm.TabIndex = STOP3D;
+    this.textBox_manual_bpm.TabIndex = 19;
     this.textBox_manual_bpm.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
     this.textBox_manual_bpm.Leave += new System.EventHandler(this.textBox_manual_bpm_Leave);
     // button_manual_bpm
@@ -173,7 +173,7 @@ private void InitializeComponent()
     this.pictureBox_manual_bpm.Enabled = false;
     this.pictureBox_manual_bpm.Location = new System.Drawing.Point(87, 251);
     this.pictureBox_manual_bpm.Name = "pictureBox_manual_bpm";
-    this.pictureBox_manual_bpm.Size = new System.Drawing.Size(PROGRAM_NAME_LENGTH, 30);
+    this.pictureBox_manual_bpm.Size = new System.Drawing.Size(20, 30);
     this.pictureBox_manual_bpm.TabIndex = 14;
     this.pictureBox_manual_bpm.TabStop = false;
     // pictureBox_auto_bpm
@@ -182,13 +182,13 @@ private void InitializeComponent()
     this.pictureBox_auto_bpm.Enabled = false;
     this.pictureBox_auto_bpm.Location = new System.Drawing.Point(87, 200);
     this.pictureBox_auto_bpm.Name = "pictureBox_auto_bpm";
-    this.pictureBox_auto_bpm.Size = new System.Drawing.Size(PROGRAM_NAME_LENGTH, 30);
+    this.pictureBox_auto_bpm.Size = new System.Drawing.Size(20, 30);
     this.pictureBox_auto_bpm.TabIndex = 13;
     this.pictureBox_auto_bpm.TabStop = false;
     // trackBar_fade
     this.trackBar_fade.Location = new System.Drawing.Point(6, 144);
     this.trackBar_fade.Name = "trackBar_fade";
-    this.trackBar_fade.Size = new System.Drawing.Size(WM_COPYDATA, 45);
+    this.trackBar_fade.Size = new System.Drawing.Size(74, 45);
     this.trackBar_fade.TabIndex = 12;
     this.trackBar_fade.TickStyle = System.Windows.Forms.TickStyle.TopLeft;
     this.trackBar_fade.Visible = false;
@@ -215,7 +215,7 @@ private void InitializeComponent()
     this.label_fade.AutoSize = true;
     this.label_fade.Location = new System.Drawing.Point(83, 158);
     this.label_fade.Name = "label_fade";
-    this.label_fade.Size = new System.Drawing.Size(OPEN_3D, 13);
+    this.label_fade.Size = new System.Drawing.Size(21, 13);
     this.label_fade.TabIndex = 10;
     this.label_fade.Text = "0 s";
     this.label_fade.Visible = false;
@@ -241,7 +241,7 @@ private void InitializeComponent()
     this.button_joystick.BackgroundImage = global::Live.Properties.Resources.joystick_48;
     this.button_joystick.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
     this.button_joystick.Enabled = false;
-    this.button_joystick.Location = new System.Drawing.Point(REFRESH_FIXTURE_INI_FILE, 364);
+    this.button_joystick.Location = new System.Drawing.Point(23, 364);
     this.button_joystick.Name = "button_joystick";
     this.button_joystick.Size = new System.Drawing.Size(71, 67);
     this.button_joystick.TabIndex = 6;
@@ -265,7 +265,7 @@ private void InitializeComponent()
             this.board2_ToolStripMenuItem,
             this.board4_ToolStripMenuItem});
     this.board_ToolStripMenuItem.Name = "board_ToolStripMenuItem";
-    this.board_ToolStripMenuItem.Size = new System.Drawing.Size(TIMELINE_PLAYLIGHTSCENE, PROGRAM_NAME_LENGTH);
+    this.board_ToolStripMenuItem.Size = new System.Drawing.Size(52, 20);
     this.board_ToolStripMenuItem.Text = "Boards";
     // board1_ToolStripMenuItem
     this.board1_ToolStripMenuItem.Name = "board1_ToolStripMenuItem";
@@ -290,7 +290,7 @@ private void InitializeComponent()
             this.dmx_triggerToolStripMenuItem,
             this.speed_infoToolStripMenuItem});
     this.display_ToolStripMenuItem.Name = "display_ToolStripMenuItem";
-    this.display_ToolStripMenuItem.Size = new System.Drawing.Size(TIMELINE_STOP, PROGRAM_NAME_LENGTH);
+    this.display_ToolStripMenuItem.Size = new System.Drawing.Size(57, 20);
     this.display_ToolStripMenuItem.Text = "Display";
     // keyboard_triggerToolStripMenuItem
     this.keyboard_triggerToolStripMenuItem.Image = global::Live.Properties.Resources.keyboard_16;
@@ -329,7 +329,7 @@ private void InitializeComponent()
             this.exit_ToolStripMenuItem,
             this.shutdown_computer_ToolStripMenuItem});
     this.administrator_ToolStripMenuItem.Name = "administrator_ToolStripMenuItem";
-    this.administrator_ToolStripMenuItem.Size = new System.Drawing.Size(83, PROGRAM_NAME_LENGTH);
+    this.administrator_ToolStripMenuItem.Size = new System.Drawing.Size(83, 20);
     this.administrator_ToolStripMenuItem.Text = "Administrator";
     // options_ToolStripMenuItem
     this.options_ToolStripMenuItem.Image = global::Live.Properties.Resources.options;
@@ -355,7 +355,7 @@ private void InitializeComponent()
     this.shutdown_computer_ToolStripMenuItem.Click += new System.EventHandler(this.shutdown_computer_ToolStripMenuItem_Click);
     // help_ToolStripMenuItem
     this.help_ToolStripMenuItem.Name = "help_ToolStripMenuItem";
-    this.help_ToolStripMenuItem.Size = new System.Drawing.Size(40, PROGRAM_NAME_LENGTH);
+    this.help_ToolStripMenuItem.Size = new System.Drawing.Size(40, 20);
     this.help_ToolStripMenuItem.Text = "Help";
     this.help_ToolStripMenuItem.Click += new System.EventHandler(this.help_ToolStripMenuItem_Click);
     // label1
@@ -567,7 +567,7 @@ private void InitializeComponent()
     this.label_midi.Location = new System.Drawing.Point(13, 438);
     this.label_midi.Name = "label_midi";
     this.label_midi.Size = new System.Drawing.Size(26, 13);
-    this.label_midi.TabIndex = OPEN_3D;
+    this.label_midi.TabIndex = 21;
     this.label_midi.Text = "Midi";
     // Form1
     this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);

@@ -217,7 +217,7 @@ namespace Live
                     }
                     else
                     {
-                        button_scene[b][p][s].BackColor = Color.FromArgb(NB_STEPS, r, g, b2);
+                        button_scene[b][p][s].BackColor = Color.FromArgb(255, r, g, b2);
                         button_scene[b][p][s].ForeColor = color_text_button_off;
                     }
 

@@ -298,7 +298,7 @@ namespace Live
 			frozen = false;
 			first_refresh_board = true;
 			timer_refresh_progressBar_fade.Tick += new EventHandler(timer_refresh_progressBar_fade_Tick);
-			timer_refresh_board.Interval = NB_FIXTURES; // lag of first DMX refresh until end of init
+			timer_refresh_board.Interval = 1000; // lag of first DMX refresh until end of init
 			timer_refresh_board.Tick += new EventHandler(timer_refresh_board_Tick);
 			timer_refresh_board.Start();
 			timer_init_screencontrol.Interval = 5000; // 5 seconds to start screencontrol software
@@ -309,7 +309,7 @@ namespace Live
 			timer_refresh_dmx_on.Start();
 			timer_paint.Tick += new EventHandler(timer_paint_Tick);
 			timer_paint.Interval=500;
-			timer_calendar.Interval = NB_FIXTURES;
+			timer_calendar.Interval = 1000;
 			timer_calendar.Tick += new EventHandler(timer_calendar_Tick);
 			timer_calendar.Start();
 			timer_screencontrol_play.Tick += new EventHandler(timer_screencontrol_play_Tick);
@@ -542,7 +542,7 @@ namespace Live
 		{
 			try
 			{
-				string data=Encoding.UTF8.GetString(buffer_udp_receive, 0, NB_FIXTURES);
+				string data=Encoding.UTF8.GetString(buffer_udp_receive, 0, 1000);
 				if (data.Contains("LOADED") && data.Contains(screencontrol_file_name))
 				{
 					screencontrol_is_ready_to_play=true;

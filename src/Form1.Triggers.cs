@@ -425,7 +425,7 @@ namespace Live
 						switch (s10.dwData)
 						{
 							//Set a scene in the timeline
-							case 0x34: 
+							case TIMELINE_PLAYLIGHTSCENE:
 								{
 									string str = Marshal.PtrToStringAnsi(s10.lpData);
 
@@ -599,7 +599,7 @@ namespace Live
 								break;
 
 
-							case 0x13: 
+							case STOP3D:
 								{
 									button_3d.BackgroundImage = Properties.Resources._3D_off;
 									live_3d_is_on = false;
@@ -613,7 +613,7 @@ namespace Live
 								}
 								break;
 
-							case 0x17: 
+							case REFRESH_FIXTURE_INI_FILE:
 								{
 									read_16bits_channels();
 								}

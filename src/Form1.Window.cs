@@ -28,10 +28,10 @@ public partial class Form1 : Form
         {
             if (keyData == Keys.Right || keyData == Keys.Left ||
                 keyData == Keys.Up || keyData == Keys.Down ||
-                keyData == (Keys.Shift | Keys.Space | Keys.LButton | Keys.MButton | Keys.RButton) ||
-                keyData == (Keys.Shift | Keys.Space | Keys.LButton | Keys.MButton) ||
-                keyData == (Keys.Control | Keys.Space | Keys.LButton | Keys.MButton | Keys.RButton) ||
-                keyData == (Keys.Control | Keys.Space | Keys.LButton | Keys.MButton) ||
+                keyData == (Keys.Shift | Keys.Right) ||
+                keyData == (Keys.Shift | Keys.Left) ||
+                keyData == (Keys.Control | Keys.Right) ||
+                keyData == (Keys.Control | Keys.Left) ||
                 keyData == Keys.Tab || keyData == Keys.PageUp || keyData == Keys.PageDown)
             {
                 for (i = 0; i < nb_boards; i++)
@@ -94,7 +94,7 @@ public partial class Form1 : Form
                             }
                             break;
                         case (Keys.Tab):
-                        case (Keys.Shift | Keys.Space | Keys.LButton | Keys.MButton | Keys.RButton):
+                        case (Keys.Shift | Keys.Right):
                             if (tabControl_board[sel_board].SelectedIndex + 1 < tabControl_board[sel_board].TabCount)
                             {
                                 tabControl_board[sel_board].SelectedIndex = tabControl_board[sel_board].SelectedIndex + 1;
@@ -148,7 +148,7 @@ public partial class Form1 : Form
 
                         // BOARD SWAP
                         // -------------------------
-                        case (Keys.LButton | Keys.Space | Keys.Shift | Keys.MButton):
+                        case (Keys.Shift | Keys.Left):
                             // Left shift (flechinha acima do Ctr)
                             if (tabControl_board[sel_board].SelectedIndex - 1 >= 0)
                             {
@@ -163,7 +163,7 @@ public partial class Form1 : Form
                                 }
                             }
                             break;
-                        case (Keys.LButton | Keys.Space | Keys.Control | Keys.MButton | Keys.RButton):
+                        case (Keys.Control | Keys.Right):
                             // Right board (flechinha do direita do Ctr)
                             if (sel_board + 1 < nb_boards)
                             {
@@ -178,7 +178,7 @@ public partial class Form1 : Form
                                 }
                             }
                             break;
-                        case (Keys.LButton | Keys.Space | Keys.Control | Keys.MButton):
+                        case (Keys.Control | Keys.Left):
                             // Left board (flechinha do esquerda do Ctr)
                             if (sel_board - 1 >= 0)
                             {
@@ -348,7 +348,7 @@ public partial class Form1 : Form
         string key_code_temp = e.KeyCode.ToString();
 
 
-        if ( (int)e.KeyCode >= 65 && (int)e.KeyCode <= 90 ) // apenas letra maisculas
+        if ( e.KeyCode >= Keys.A && e.KeyCode <= Keys.Z ) // apenas letra maisculas
         {
             if (
             ( e.Shift == false && Control.IsKeyLocked( Keys.Capital ) == false ) ||

@@ -81,7 +81,6 @@ namespace Live {
                     MessageBox.Show("struct_tabpage[j].nb_buttons", Messages.problem[lang]);
 
                 // Set random
-                temp = "no";
                 temp = get_string_from_ini("page" + (j + 1), "random", LIVE_INI_FILE);
                 if (temp == "yes")
                     struct_tabpage[j].random = true;

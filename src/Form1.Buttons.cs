@@ -8,7 +8,6 @@ using System.Text;
 using System.Timers;
 using System.Windows.Forms;
 using Multimedia.Midi;
-using static Live.Form1;
 
 namespace Live
 {
@@ -300,8 +299,7 @@ namespace Live
             form_trigger_button.Owner = this;
             form_trigger_button.StartPosition = FormStartPosition.Manual;
 
-            Point po = Location;
-            form_trigger_button.Location = po;
+            form_trigger_button.Location = Location;
 
             Point p_board = tabControl_board[0].Location;
             p_board = tabControl_board[0].PointToScreen(p_board);
@@ -552,8 +550,7 @@ namespace Live
             form_speed_button.Owner = this;
             form_speed_button.StartPosition = FormStartPosition.Manual;
 
-            Point po = Location;
-            form_speed_button.Location = po;
+            form_speed_button.Location = Location;
 
             Point p_board = tabControl_board[0].Location;
             p_board = tabControl_board[0].PointToScreen(p_board);
@@ -738,7 +735,7 @@ namespace Live
             int k, p;
             string extension = Path.GetExtension(name);
             bool finish = false;
-            COPYDATASTRUCT pp;
+            COPYDATASTRUCT cds;
 
             switch (extension.ToLower())
             {
@@ -775,20 +772,16 @@ namespace Live
                     
                     
                     IntPtr hWnd_timeline;
-                    string message;
-
-                    message = name;
                     hWnd_timeline = FindWindow(CLASSNAME_PB, "TimeLine");
                     if (hWnd_timeline != IntPtr.Zero)
                     {
-                        pp.dwData = TIMELINE_PLAYTIMELINE;
-                        System.Text.Encoding shiftJisEnc = System.Text.Encoding.GetEncoding(1252);
-                        byte[] bytes  = shiftJisEnc.GetBytes(message + '\0');
-                        pp.cbData = (int)bytes.Length;
+                        cds.dwData = TIMELINE_PLAYTIMELINE;
+                        byte[] bytes = Encoding.GetEncoding(1252).GetBytes(name + '\0');
+                        cds.cbData = bytes.Length;
                         fixed (byte* ptrStr = bytes)
                         {
-                            pp.lpData = (IntPtr)ptrStr;
-                            SendMessage(hWnd_timeline, WM_COPYDATA, 0, ref pp);
+                            cds.lpData = (IntPtr)ptrStr;
+                            SendMessage(hWnd_timeline, WM_COPYDATA, 0, ref cds);
                         }
                     }
                     break;
@@ -866,7 +859,7 @@ namespace Live
 
             string extension = Path.GetExtension(name);
             bool finish = false;
-            COPYDATASTRUCT pp;
+            COPYDATASTRUCT cds;
 
             switch (extension.ToLower())
             {
@@ -909,20 +902,16 @@ namespace Live
 
                 case ".tml": // TimeLine (.tml) pour le son et animation + videos
                     IntPtr hWnd_timeline;
-                    string message;
-
-                    message = name;
                     hWnd_timeline = FindWindow(CLASSNAME_PB, "TimeLine");
                     if (hWnd_timeline != IntPtr.Zero)
                     {
-                        pp.dwData = TIMELINE_STOP;
-                        System.Text.Encoding shiftJisEnc = System.Text.Encoding.GetEncoding(1252);
-                        byte[] bytes = shiftJisEnc.GetBytes(message + '\0');
-                        pp.cbData = (int)bytes.Length;
+                        cds.dwData = TIMELINE_STOP;
+                        byte[] bytes = Encoding.GetEncoding(1252).GetBytes(name + '\0');
+                        cds.cbData = bytes.Length;
                         fixed (byte* ptrStr = bytes )
                         {
-                            pp.lpData = (IntPtr)ptrStr;
-                            SendMessage(hWnd_timeline, WM_COPYDATA, 0, ref pp);
+                            cds.lpData = (IntPtr)ptrStr;
+                            SendMessage(hWnd_timeline, WM_COPYDATA, 0, ref cds);
                         }
                         finish = true;
                     }

@@ -15,7 +15,6 @@ namespace Live
 	{
 		public static void BPM_tCallBackBPM_function(char beat, short bpm,Form1 form)
 		{
-			Form1 params1 = form;
 			Brush brush_background,brush_dark_beat,brush_bright_beat;
 			Graphics graph;
 			Rectangle rectangle;
@@ -85,7 +84,7 @@ namespace Live
 					break;
 				}
 			}
-			params1.auto_bpm_beat = beat;
+			form.auto_bpm_beat = beat;
 		}
 		
 		public static void BPM_tCallBAckSPECTR_function(IntPtr SpectralDatas,IntPtr st,Form1 form)
@@ -481,13 +480,13 @@ namespace Live
 												
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
 												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / 1000;
-												dmx[struct_16bits[m].pan-1] = (byte)((byte)scene[i].dmx_previous[struct_16bits[m].pan-1] + (byte)k);
+												dmx[struct_16bits[m].pan-1] = (byte)(scene[i].dmx_previous[struct_16bits[m].pan-1] + (byte)k);
 											}
 											else
 											{
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
 												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / 1000;
-												dmx[j] = (byte)((byte)scene[i].dmx_previous[j] + (byte)k);
+												dmx[j] = (byte)(scene[i].dmx_previous[j] + (byte)k);
 												
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));
 												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / 1000;
@@ -558,7 +557,7 @@ namespace Live
 											{
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
 												k = k  * (scene[i].dmx_next[j]-scene[i].dmx_previous[j]) / 1000;
-												dmx[j] = (byte)((byte)scene[i].dmx_previous[j] + (byte)k);
+												dmx[j] = (byte)(scene[i].dmx_previous[j] + (byte)k);
 												
 												k = (int)(1000 * Math.Cos(Math.PI/2 * (double)tempo/1000));
 												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / 1000;
@@ -572,7 +571,7 @@ namespace Live
 												
 												k = (int)(1000 * Math.Sin(Math.PI/2 * (double)tempo/1000));
 												k = k  * (scene[i].dmx_next[struct_16bits[m].pan-1]-scene[i].dmx_previous[struct_16bits[m].pan-1]) / 1000;
-												dmx[struct_16bits[m].pan-1] = (byte)((byte)scene[i].dmx_previous[struct_16bits[m].pan-1] + (byte)k);
+												dmx[struct_16bits[m].pan-1] = (byte)(scene[i].dmx_previous[struct_16bits[m].pan-1] + (byte)k);
 											}
 										}
 										if(struct_16bits[m].tilt_fine-1 == j)
@@ -629,13 +628,13 @@ namespace Live
 			if(live_dmx_is_on || live_3d_is_on)
 			{
 				IntPtr	ptrWnd=IntPtr.Zero;
-				string class_name_dlg="#32770",name="user screen";
+				string name="user screen";
 				HARDWARE_STRUCT	st_hardware;
 				COPYDATASTRUCT	cds=new COPYDATASTRUCT();
 				byte[]	byDatas;
 				st_hardware.name = new byte[PROGRAM_NAME_LENGTH];
 				st_hardware.dmx = new byte[1024];
-				ptrWnd=Form1.FindWindow(class_name_dlg,"control_board");
+				ptrWnd=FindWindow(CLASSNAME_DLG,"control_board");
 				if(ptrWnd!=IntPtr.Zero)
 				{
 					dmx.CopyTo(st_hardware.dmx,0);

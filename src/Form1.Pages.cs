@@ -152,8 +152,7 @@ namespace Live
                     else this.trackbar_scene[b][p][s].Value = struct_tabpage[p].struct_button[s].selected_preset_paused;
                 }
 
-                string name = Path.GetFileNameWithoutExtension(struct_tabpage[p].struct_button[s].name);
-                string text = name;
+                string text = Path.GetFileNameWithoutExtension(struct_tabpage[p].struct_button[s].name);
 
                 if (struct_tabpage[p].struct_button[s].preset) text += " -> " + struct_tabpage[p].struct_button[s].name_of_steps[struct_tabpage[p].struct_button[s].selected_preset];
 
@@ -392,10 +391,8 @@ namespace Live
                 form_rename_page form = new form_rename_page(this);
                 form.Owner = this; //Form1
                 form.StartPosition = FormStartPosition.Manual;
-                Point p = this.Location;
-                form.Location = p;
-                Point t = new Point();
-                t = this.tabControl_board[0].Location;
+                form.Location = this.Location;
+                Point t = this.tabControl_board[0].Location;
                 t = this.tabControl_board[0].PointToScreen(t);
                 t.X += this.tabControl_board[0].Left + (this.tabControl_board[0].Width / 2) - (form.Width / 2);
                 t.Y += this.tabControl_board[0].Top + (this.tabControl_board[0].Height / 2) - (form.Height / 2);
@@ -461,10 +458,8 @@ namespace Live
                 form_move_page form = new form_move_page(this);
                 form.Owner = this; //Form1
                 form.StartPosition = FormStartPosition.Manual;
-                Point p = this.Location;
-                form.Location = p;
-                Point t = new Point();
-                t = this.tabControl_board[0].Location;
+                form.Location = this.Location;
+                Point t = this.tabControl_board[0].Location;
                 t = this.tabControl_board[0].PointToScreen(t);
                 t.X += this.tabControl_board[0].Left + (this.tabControl_board[0].Width / 2) - (form.Width / 2);
                 t.Y += this.tabControl_board[0].Top + (this.tabControl_board[0].Height / 2) - (form.Height / 2);
@@ -661,10 +656,8 @@ namespace Live
                 form_move_button = new form_move_button(this);
                 form_move_button.Owner = this; //Form1
                 form_move_button.StartPosition = FormStartPosition.Manual;
-                Point p = this.Location;
-                form_move_button.Location = p;
-                Point t = new Point();
-                t = this.tabControl_board[0].Location;
+                form_move_button.Location = this.Location;
+                Point t = this.tabControl_board[0].Location;
                 t = this.tabControl_board[0].PointToScreen(t);
                 t.X += this.tabControl_board[0].Left + (this.tabControl_board[0].Width / 2) - (form_move_button.Width / 2);
                 t.Y += this.tabControl_board[0].Top + (this.tabControl_board[0].Height / 2) - (form_move_button.Height / 2);

@@ -418,16 +418,16 @@ namespace Live
 			{
 				case WM_COPYDATA:
 					{
-						COPYDATASTRUCT s10, s11;
-						s10 = (COPYDATASTRUCT)message.GetLParam(typeof(COPYDATASTRUCT));
+						COPYDATASTRUCT cds;
+						cds = (COPYDATASTRUCT)message.GetLParam(typeof(COPYDATASTRUCT));
 
 
-						switch (s10.dwData)
+						switch (cds.dwData)
 						{
 							//Set a scene in the timeline
 							case TIMELINE_PLAYLIGHTSCENE:
 								{
-									string str = Marshal.PtrToStringAnsi(s10.lpData);
+									string str = Marshal.PtrToStringAnsi(cds.lpData);
 
 
 									String[] short_file = (str != null) ? str.Split('|') : new String[0];
@@ -482,9 +482,7 @@ namespace Live
 												break;
 										}
 
-										option = loop_option;
-
-										if (option == 0)
+										if (loop_option == 0)
 										{
 											struct_tabpage[39].struct_button[index].no_loop = true;
 										}
@@ -574,7 +572,7 @@ namespace Live
 							//Stop a scene in the timeline
 							case 0x37: 
 								{
-									string str = Marshal.PtrToStringAnsi(s10.lpData);
+									string str = Marshal.PtrToStringAnsi(cds.lpData);
 									int index;
 
 									if (!int.TryParse(str, out index))
@@ -621,13 +619,10 @@ namespace Live
 
 							case 0x20: 
 								{
-									s11 = (COPYDATASTRUCT)message.GetLParam(typeof(COPYDATASTRUCT));
-
-
 									for (i = 0; i < NB_CHANNELS_PER_UNIVERSE; i++)
 									{
-										dmx_input[i] = Marshal.ReadByte(s11.lpData);
-										s11.lpData = (System.IntPtr)((long)s11.lpData + 0x1);
+										dmx_input[i] = Marshal.ReadByte(cds.lpData);
+										cds.lpData = (System.IntPtr)((long)cds.lpData + 0x1);
 									}
 
 
@@ -1080,8 +1075,7 @@ namespace Live
 			form_options.StartPosition = FormStartPosition.Manual;
 
 			//Possition the record window at the same position as the main window first
-			Point location = this.Location;
-			form_options.Location = location;
+			form_options.Location = this.Location;
 
 			//Then, positionit at the center of the trigger board
 			Point coordinate = tabControl_board[0].Location;
@@ -1140,8 +1134,7 @@ namespace Live
 					form_color_button.StartPosition = FormStartPosition.Manual;
 
 					//Possition the record window at the same position as the main window first
-					Point location = this.Location;
-					form_color_button.Location = location;
+					form_color_button.Location = this.Location;
 
 					//Then, positionit at the center of the trigger board
 					Point coordinate = tabControl_board[0].Location;

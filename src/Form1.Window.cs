@@ -20,7 +20,7 @@ public partial class Form1 : Form
 {
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
     {
-        int i, j, k, l, m;
+        int i, j, k;
         int sel_line = 0, sel_column = 0, sel_board = 0, sel_page = 0, sel_button = 0;
         bool buttonFocused = false;
 
@@ -503,7 +503,6 @@ public partial class Form1 : Form
     {
         int j, k;
         string screen_size;
-        Size s;
 
         timeKillEvent( dmx_event );
 
@@ -547,13 +546,12 @@ public partial class Form1 : Form
         }
         
         {
-            int Width, Height;
-            s = ClientSize;
-            Width = s.Width;
-            Height = ClientSize.Height;
-            if ( Width < Screen.PrimaryScreen.WorkingArea.Width && Height < Screen.PrimaryScreen.WorkingArea.Height )
+            int width, height;
+            width = ClientSize.Width;
+            height = ClientSize.Height;
+            if ( width < Screen.PrimaryScreen.WorkingArea.Width && height < Screen.PrimaryScreen.WorkingArea.Height )
             {
-                screen_size = Width.ToString() + "*" + Height.ToString();
+                screen_size = width.ToString() + "*" + height.ToString();
                 set_string_from_ini( "live", "screensize", screen_size );
             }  
         }
@@ -616,7 +614,7 @@ public partial class Form1 : Form
             socket_screencontrol = new Socket( AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp );
             ipadr_screencontrol = IPAddress.Parse( screencontrol_ip );
             ipep_screencontrol = new IPEndPoint( ipadr_screencontrol, screencontrol_port );
-            ep_screencontrol = (EndPoint)ipep_screencontrol;
+            ep_screencontrol = ipep_screencontrol;
             buffer_udp_send = Encoding.ASCII.GetBytes("GRK");
             socket_screencontrol.BeginSendTo(buffer_udp_send, 0, buffer_udp_send.Length, SocketFlags.None, ep_screencontrol, new AsyncCallback(send_udp_callback), null);
             socket_screencontrol.BeginReceiveFrom(buffer_udp_receive, 0, buffer_udp_receive.Length, SocketFlags.None, ref ep_screencontrol, new AsyncCallback(receive_udp_callback), null);

@@ -466,7 +466,7 @@ namespace Live
 			// dmx refresh timer
 
 			ExitTimerDmxCallBack = false;
-			dmx_event = (int)timeSetEvent(100, 4, dmxCallback, this, 1);
+			dmx_event = timeSetEvent(100, 4, dmxCallback, this, 1);
 	    }
 
 		// multimedia timer callback for DMX refresh

@@ -864,14 +864,14 @@ namespace Live
             switch (extension.ToLower())
             {
                 case "": // assigner une scene
-                    for (int p = 0; p < nb_scenes; p++)
+                    for (int i = 0; i < nb_scenes; i++)
                     {
-                        if (scene[p].name == name)
+                        if (scene[i].name == name)
                         {
                             //move scenes on the right of the scene to remove
                             if (nb_scenes > 1)
                             {
-                                for (int z = p; z < (nb_scenes - 1); z++)
+                                for (int z = i; z < (nb_scenes - 1); z++)
                                 {
                                     copy_scene(ref scene[z + 1], ref scene[z]);
                                 }
@@ -892,7 +892,7 @@ namespace Live
                             scene[nb_scenes].type = 0;
                             scene[nb_scenes].is_already_on = false;
                             
-                            p = nb_scenes; // to exit the loop
+                            i = nb_scenes; // to exit the loop
 
                             finish = true;
                         }
@@ -939,7 +939,7 @@ namespace Live
         private void timer_manual_bpm_Tick(object sender, EventArgs e)
         {
             Brush bgr = new SolidBrush(color_background);
-            Brush black = new SolidBrush(Color.DarkRed);
+            Brush dark_red = new SolidBrush(Color.DarkRed);
             Brush red = new SolidBrush(Color.Red);
             Graphics g = pictureBox_manual_bpm.CreateGraphics();
 
@@ -977,33 +977,33 @@ namespace Live
             {
                 case 1:
                     g.FillRectangle(red, r1.Left, r1.Top, r1.Width, r1.Height);
-                    g.FillRectangle(black, r2.Left, r2.Top, r2.Width, r2.Height);
-                    g.FillRectangle(black, r3.Left, r3.Top, r3.Width, r3.Height);
-                    g.FillRectangle(black, r4.Left, r4.Top, r4.Width, r4.Height);
+                    g.FillRectangle(dark_red, r2.Left, r2.Top, r2.Width, r2.Height);
+                    g.FillRectangle(dark_red, r3.Left, r3.Top, r3.Width, r3.Height);
+                    g.FillRectangle(dark_red, r4.Left, r4.Top, r4.Width, r4.Height);
                     break;
                 case 2:
-                    g.FillRectangle(black, r1.Left, r1.Top, r1.Width, r1.Height);
+                    g.FillRectangle(dark_red, r1.Left, r1.Top, r1.Width, r1.Height);
                     g.FillRectangle(red, r2.Left, r2.Top, r2.Width, r2.Height);
-                    g.FillRectangle(black, r3.Left, r3.Top, r3.Width, r3.Height);
-                    g.FillRectangle(black, r4.Left, r4.Top, r4.Width, r4.Height);
+                    g.FillRectangle(dark_red, r3.Left, r3.Top, r3.Width, r3.Height);
+                    g.FillRectangle(dark_red, r4.Left, r4.Top, r4.Width, r4.Height);
                     break;
                 case 3:
-                    g.FillRectangle(black, r1.Left, r1.Top, r1.Width, r1.Height);
-                    g.FillRectangle(black, r2.Left, r2.Top, r2.Width, r2.Height);
+                    g.FillRectangle(dark_red, r1.Left, r1.Top, r1.Width, r1.Height);
+                    g.FillRectangle(dark_red, r2.Left, r2.Top, r2.Width, r2.Height);
                     g.FillRectangle(red, r3.Left, r3.Top, r3.Width, r3.Height);
-                    g.FillRectangle(black, r4.Left, r4.Top, r4.Width, r4.Height);
+                    g.FillRectangle(dark_red, r4.Left, r4.Top, r4.Width, r4.Height);
                     break;
                 case 4:
-                    g.FillRectangle(black, r1.Left, r1.Top, r1.Width, r1.Height);
-                    g.FillRectangle(black, r2.Left, r2.Top, r2.Width, r2.Height);
-                    g.FillRectangle(black, r3.Left, r3.Top, r3.Width, r3.Height);
+                    g.FillRectangle(dark_red, r1.Left, r1.Top, r1.Width, r1.Height);
+                    g.FillRectangle(dark_red, r2.Left, r2.Top, r2.Width, r2.Height);
+                    g.FillRectangle(dark_red, r3.Left, r3.Top, r3.Width, r3.Height);
                     g.FillRectangle(red, r4.Left, r4.Top, r4.Width, r4.Height);
                     break;
                 default:
-                    g.FillRectangle(black, r1.Left, r1.Top, r1.Width, r1.Height);
-                    g.FillRectangle(black, r2.Left, r2.Top, r2.Width, r2.Height);
-                    g.FillRectangle(black, r3.Left, r3.Top, r3.Width, r3.Height);
-                    g.FillRectangle(black, r4.Left, r4.Top, r4.Width, r4.Height);
+                    g.FillRectangle(dark_red, r1.Left, r1.Top, r1.Width, r1.Height);
+                    g.FillRectangle(dark_red, r2.Left, r2.Top, r2.Width, r2.Height);
+                    g.FillRectangle(dark_red, r3.Left, r3.Top, r3.Width, r3.Height);
+                    g.FillRectangle(dark_red, r4.Left, r4.Top, r4.Width, r4.Height);
                     break;
             }
             manual_bpm_beat++;

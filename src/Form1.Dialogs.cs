@@ -151,14 +151,14 @@ namespace Live
 
             if (page >= 0 && button >= 0)
             {
-                string before_equal_string="page" + (page+1) + "_button" + (button+1);
+                string section="page" + (page+1) + "_button" + (button+1);
 
                 struct_tabpage[right_clicked_button.page].struct_button[right_clicked_button.button].color=color;
 
                 if (color!=SystemColors.Control)
-                    set_int_from_ini(before_equal_string, "color", color.ToArgb() & 0xffffff);
+                    set_int_from_ini(section, "color", color.ToArgb() & 0xffffff);
                 else
-                    remove_key_from_ini(before_equal_string, "color");
+                    remove_key_from_ini(section, "color");
 
                 refresh_button(right_clicked_button);
             }
@@ -579,30 +579,30 @@ namespace Live
 
             if (page >= 0 && button >= 0)
             {
-                string before_equal_string="page" + (page+1) + "_button" + (button+1);
+                string section="page" + (page+1) + "_button" + (button+1);
 
                 if (new_struct_trigger.keyboard != "")
-                    set_string_from_ini(before_equal_string, "trigger_keyboard", new_struct_trigger.keyboard);
+                    set_string_from_ini(section, "trigger_keyboard", new_struct_trigger.keyboard);
                 else
-                    remove_key_from_ini(before_equal_string, "trigger_keyboard");
+                    remove_key_from_ini(section, "trigger_keyboard");
 
 
 
                 if (new_struct_trigger.dmx > 0)
-                    set_int_from_ini(before_equal_string, "trigger_dmx", new_struct_trigger.dmx);
+                    set_int_from_ini(section, "trigger_dmx", new_struct_trigger.dmx);
                 else
-                    remove_key_from_ini(before_equal_string, "trigger_dmx");
+                    remove_key_from_ini(section, "trigger_dmx");
 
 
 
                 if (new_struct_trigger.midi_channel >= 0)
                 {
                     if (new_struct_trigger.midi_channel == 0)
-                        set_string_from_ini(before_equal_string, "trigger_midi_channel", "all");
+                        set_string_from_ini(section, "trigger_midi_channel", "all");
                     else
-                        set_int_from_ini(before_equal_string, "trigger_midi_channel", new_struct_trigger.midi_channel);
+                        set_int_from_ini(section, "trigger_midi_channel", new_struct_trigger.midi_channel);
 
-                    set_int_from_ini(before_equal_string, "trigger_midi_note", new_struct_trigger.midi_note);
+                    set_int_from_ini(section, "trigger_midi_note", new_struct_trigger.midi_note);
 
 
                     if (new_struct_trigger.midi_device!=selected_midi_device)
@@ -626,8 +626,8 @@ namespace Live
             }
                 else
                 {
-                    remove_key_from_ini(before_equal_string, "trigger_midi_channel");
-                    remove_key_from_ini(before_equal_string, "trigger_midi_note");
+                    remove_key_from_ini(section, "trigger_midi_channel");
+                    remove_key_from_ini(section, "trigger_midi_note");
 
                     
                 }
@@ -635,111 +635,111 @@ namespace Live
                 if (new_struct_trigger.struct_calendar.year >= 0)
                 {
                     if (new_struct_trigger.struct_calendar.year==0)
-                        set_string_from_ini(before_equal_string, "trigger_calendar_year", "all");
+                        set_string_from_ini(section, "trigger_calendar_year", "all");
                     else
-                        set_int_from_ini(before_equal_string, "trigger_calendar_year", new_struct_trigger.struct_calendar.year);
+                        set_int_from_ini(section, "trigger_calendar_year", new_struct_trigger.struct_calendar.year);
 
 
                     if (new_struct_trigger.struct_calendar.month==0)
-                        set_string_from_ini(before_equal_string, "trigger_calendar_month", "all");
+                        set_string_from_ini(section, "trigger_calendar_month", "all");
                     else
-                        set_int_from_ini(before_equal_string, "trigger_calendar_month", new_struct_trigger.struct_calendar.month);
+                        set_int_from_ini(section, "trigger_calendar_month", new_struct_trigger.struct_calendar.month);
 
 
                     if (new_struct_trigger.struct_calendar.year>0)
-                        set_int_from_ini(before_equal_string, "trigger_calendar_day", new_struct_trigger.struct_calendar.day);
+                        set_int_from_ini(section, "trigger_calendar_day", new_struct_trigger.struct_calendar.day);
                     else
                     {
                         switch (new_struct_trigger.struct_calendar.day)
                         {
                             case 0:
-                                set_string_from_ini(before_equal_string, "trigger_calendar_day", "all");
+                                set_string_from_ini(section, "trigger_calendar_day", "all");
                                 break;
                             case 1:
-                                set_string_from_ini(before_equal_string, "trigger_calendar_day", "monday");
+                                set_string_from_ini(section, "trigger_calendar_day", "monday");
                                 break;
                             case 2:
-                                set_string_from_ini(before_equal_string, "trigger_calendar_day", "tuesday");
+                                set_string_from_ini(section, "trigger_calendar_day", "tuesday");
                                 break;
                             case 3:
-                                set_string_from_ini(before_equal_string, "trigger_calendar_day", "wednesday");
+                                set_string_from_ini(section, "trigger_calendar_day", "wednesday");
                                 break;
                             case 4:
-                                set_string_from_ini(before_equal_string, "trigger_calendar_day", "thursday");
+                                set_string_from_ini(section, "trigger_calendar_day", "thursday");
                                 break;
                             case 5:
-                                set_string_from_ini(before_equal_string, "trigger_calendar_day", "friday");
+                                set_string_from_ini(section, "trigger_calendar_day", "friday");
                                 break;
                             case 6:
-                                set_string_from_ini(before_equal_string, "trigger_calendar_day", "saturday");
+                                set_string_from_ini(section, "trigger_calendar_day", "saturday");
                                 break;
                             case 7:
-                                set_string_from_ini(before_equal_string, "trigger_calendar_day", "sunday");
+                                set_string_from_ini(section, "trigger_calendar_day", "sunday");
                                 break;
                             default:
-                                set_string_from_ini(before_equal_string, "trigger_calendar_day", "");
+                                set_string_from_ini(section, "trigger_calendar_day", "");
                                 break;
                         }
                     }
 
 
                     if (new_struct_trigger.struct_calendar.hour==25)
-                        set_string_from_ini(before_equal_string, "trigger_calendar_hour", "all");
+                        set_string_from_ini(section, "trigger_calendar_hour", "all");
                     else
-                        set_int_from_ini(before_equal_string, "trigger_calendar_hour", new_struct_trigger.struct_calendar.hour);
+                        set_int_from_ini(section, "trigger_calendar_hour", new_struct_trigger.struct_calendar.hour);
 
                     if (new_struct_trigger.struct_calendar.minute==60)
-                        set_string_from_ini(before_equal_string, "trigger_calendar_minute", "all");
+                        set_string_from_ini(section, "trigger_calendar_minute", "all");
                     else
-                        set_int_from_ini(before_equal_string, "trigger_calendar_minute", new_struct_trigger.struct_calendar.minute);
+                        set_int_from_ini(section, "trigger_calendar_minute", new_struct_trigger.struct_calendar.minute);
 
                     if (new_struct_trigger.struct_calendar.second==60)
-                        set_string_from_ini(before_equal_string, "trigger_calendar_second", "all");
+                        set_string_from_ini(section, "trigger_calendar_second", "all");
                     else
-                        set_int_from_ini(before_equal_string, "trigger_calendar_second", new_struct_trigger.struct_calendar.second);
+                        set_int_from_ini(section, "trigger_calendar_second", new_struct_trigger.struct_calendar.second);
 
                     if (new_struct_trigger.struct_calendar.hour_off >= 0)
                     {
                         if (new_struct_trigger.struct_calendar.hour_off==25)
-                            set_string_from_ini(before_equal_string, "trigger_calendar_hour_off", "all");
+                            set_string_from_ini(section, "trigger_calendar_hour_off", "all");
                         else
-                            set_int_from_ini(before_equal_string, "trigger_calendar_hour_off", new_struct_trigger.struct_calendar.hour_off);
+                            set_int_from_ini(section, "trigger_calendar_hour_off", new_struct_trigger.struct_calendar.hour_off);
                     }
                     else
-                        remove_key_from_ini(before_equal_string, "trigger_calendar_hour_off");
+                        remove_key_from_ini(section, "trigger_calendar_hour_off");
 
                     if (new_struct_trigger.struct_calendar.minute_off >= 0)
                     {
                         if (new_struct_trigger.struct_calendar.minute_off==60)
-                            set_string_from_ini(before_equal_string, "trigger_calendar_minute_off", "all");
+                            set_string_from_ini(section, "trigger_calendar_minute_off", "all");
                         else
-                            set_int_from_ini(before_equal_string, "trigger_calendar_minute_off", new_struct_trigger.struct_calendar.minute_off);
+                            set_int_from_ini(section, "trigger_calendar_minute_off", new_struct_trigger.struct_calendar.minute_off);
                     }
                     else
-                        remove_key_from_ini(before_equal_string, "trigger_calendar_minute_off");
+                        remove_key_from_ini(section, "trigger_calendar_minute_off");
 
                     if (new_struct_trigger.struct_calendar.second_off >= 0)
                     {
                         if (new_struct_trigger.struct_calendar.second_off==60)
-                            set_string_from_ini(before_equal_string, "trigger_calendar_second_off", "all");
+                            set_string_from_ini(section, "trigger_calendar_second_off", "all");
                         else
-                            set_int_from_ini(before_equal_string, "trigger_calendar_second_off", new_struct_trigger.struct_calendar.second_off);
+                            set_int_from_ini(section, "trigger_calendar_second_off", new_struct_trigger.struct_calendar.second_off);
                     }
                     else
-                        remove_key_from_ini(before_equal_string, "trigger_calendar_second_off");
+                        remove_key_from_ini(section, "trigger_calendar_second_off");
 
                 }
                 else
                 {
-                    remove_key_from_ini(before_equal_string, "trigger_calendar_year");
-                    remove_key_from_ini(before_equal_string, "trigger_calendar_month");
-                    remove_key_from_ini(before_equal_string, "trigger_calendar_day");
-                    remove_key_from_ini(before_equal_string, "trigger_calendar_hour");
-                    remove_key_from_ini(before_equal_string, "trigger_calendar_minute");
-                    remove_key_from_ini(before_equal_string, "trigger_calendar_second");
-                    remove_key_from_ini(before_equal_string, "trigger_calendar_hour_off");
-                    remove_key_from_ini(before_equal_string, "trigger_calendar_minute_off");
-                    remove_key_from_ini(before_equal_string, "trigger_calendar_second_off");
+                    remove_key_from_ini(section, "trigger_calendar_year");
+                    remove_key_from_ini(section, "trigger_calendar_month");
+                    remove_key_from_ini(section, "trigger_calendar_day");
+                    remove_key_from_ini(section, "trigger_calendar_hour");
+                    remove_key_from_ini(section, "trigger_calendar_minute");
+                    remove_key_from_ini(section, "trigger_calendar_second");
+                    remove_key_from_ini(section, "trigger_calendar_hour_off");
+                    remove_key_from_ini(section, "trigger_calendar_minute_off");
+                    remove_key_from_ini(section, "trigger_calendar_second_off");
                 }
 
                 refresh_board();
@@ -757,23 +757,23 @@ namespace Live
 
             if (page >= 0 && button >= 0)
             {
-                string before_equal_string="page" + (page+1) + "_button" + (button+1);
+                string section="page" + (page+1) + "_button" + (button+1);
 
                 struct_tabpage[right_clicked_button.page].struct_button[right_clicked_button.button].speed=speed;
 
                 switch (speed)
                 {
                     case -1:
-                        set_string_from_ini(before_equal_string, "speed", "auto_bpm");
+                        set_string_from_ini(section, "speed", "auto_bpm");
                         break;
                     case -2:
-                        set_string_from_ini(before_equal_string, "speed", "manual_bpm");
+                        set_string_from_ini(section, "speed", "manual_bpm");
                         break;
                     default:
                         if (speed!=100)
-                            set_int_from_ini(before_equal_string, "speed", speed);
+                            set_int_from_ini(section, "speed", speed);
                         else
-                            remove_key_from_ini(before_equal_string, "speed");
+                            remove_key_from_ini(section, "speed");
                         break;
                 }
 

@@ -23,7 +23,7 @@ namespace Live
             if (tabControl_board[b].SelectedIndex != p && first_refresh_board != true) return;
 
             string section;
-            string col;
+            string value;
             int bkcol;
 
             Point p2 = new Point();
@@ -40,14 +40,14 @@ namespace Live
                 else struct_tabpage[p].struct_button[s].no_loop = false;
 
                 struct_tabpage[p].struct_button[s].speed = 100;
-                col = get_string_from_ini(section, "speed", LIVE_INI_FILE);
-                if (col.Length > 0)
-                    switch (col)
+                value = get_string_from_ini(section, "speed", LIVE_INI_FILE);
+                if (value.Length > 0)
+                    switch (value)
                     {
                         case "auto_bpm": struct_tabpage[p].struct_button[s].speed = -1; break;
                         case "manual_bpm": struct_tabpage[p].struct_button[s].speed = -2; break;
                         default:
-                            try { struct_tabpage[p].struct_button[s].speed = Convert.ToInt32(col); }
+                            try { struct_tabpage[p].struct_button[s].speed = Convert.ToInt32(value); }
                             catch { struct_tabpage[p].struct_button[s].speed = 100; }
                             break;
                     }
@@ -57,12 +57,12 @@ namespace Live
 
                 struct_tabpage[p].struct_button[s].midi_channel = -1;
                 struct_tabpage[p].struct_button[s].midi_note = -1;
-                col = get_string_from_ini(section, "trigger_midi_channel", LIVE_INI_FILE);
-                if (col.Length > 0)
+                value = get_string_from_ini(section, "trigger_midi_channel", LIVE_INI_FILE);
+                if (value.Length > 0)
                 {
-                    if (col == "all") struct_tabpage[p].struct_button[s].midi_channel = 0;
+                    if (value == "all") struct_tabpage[p].struct_button[s].midi_channel = 0;
                     else
-                        try { struct_tabpage[p].struct_button[s].midi_channel = Convert.ToInt32(col); }
+                        try { struct_tabpage[p].struct_button[s].midi_channel = Convert.ToInt32(value); }
                         catch { struct_tabpage[p].struct_button[s].midi_channel = -1; }
                     struct_tabpage[p].struct_button[s].midi_note = get_int_from_ini(section, "trigger_midi_note", LIVE_INI_FILE);
                 }
@@ -76,22 +76,22 @@ namespace Live
                 struct_tabpage[p].struct_button[s].struct_calendar.hour_off = -1;
                 struct_tabpage[p].struct_button[s].struct_calendar.minute_off = -1;
                 struct_tabpage[p].struct_button[s].struct_calendar.second_off = -1;
-                col = get_string_from_ini(section, "trigger_calendar_year", LIVE_INI_FILE);
-                if (col.Length > 0)
+                value = get_string_from_ini(section, "trigger_calendar_year", LIVE_INI_FILE);
+                if (value.Length > 0)
                 {
-                    if (col == "all") struct_tabpage[p].struct_button[s].struct_calendar.year = 0;
+                    if (value == "all") struct_tabpage[p].struct_button[s].struct_calendar.year = 0;
                     else
-                        try { struct_tabpage[p].struct_button[s].struct_calendar.year = Convert.ToInt32(col); }
+                        try { struct_tabpage[p].struct_button[s].struct_calendar.year = Convert.ToInt32(value); }
                         catch{}
                     if (struct_tabpage[p].struct_button[s].struct_calendar.year >= 0)
                     {
-                        col = get_string_from_ini(section, "trigger_calendar_month", LIVE_INI_FILE);
-                        if (col == "all") struct_tabpage[p].struct_button[s].struct_calendar.month = 0;
+                        value = get_string_from_ini(section, "trigger_calendar_month", LIVE_INI_FILE);
+                        if (value == "all") struct_tabpage[p].struct_button[s].struct_calendar.month = 0;
                         else
-                            try { struct_tabpage[p].struct_button[s].struct_calendar.month = Convert.ToInt32(col); }
+                            try { struct_tabpage[p].struct_button[s].struct_calendar.month = Convert.ToInt32(value); }
                             catch{}
-                        col = get_string_from_ini(section, "trigger_calendar_day", LIVE_INI_FILE);
-                        switch (col)
+                        value = get_string_from_ini(section, "trigger_calendar_day", LIVE_INI_FILE);
+                        switch (value)
                         {
                             case "monday": struct_tabpage[p].struct_button[s].struct_calendar.day = (int)DayOfWeek.Monday; break;
                             case "tuesday": struct_tabpage[p].struct_button[s].struct_calendar.day = (int)DayOfWeek.Tuesday; break;
@@ -101,37 +101,37 @@ namespace Live
                             case "saturday": struct_tabpage[p].struct_button[s].struct_calendar.day = (int)DayOfWeek.Saturday; break;
                             case "sunday": struct_tabpage[p].struct_button[s].struct_calendar.day = 7; break;
                             case "all": struct_tabpage[p].struct_button[s].struct_calendar.day = 0; break;
-                            default: try { struct_tabpage[p].struct_button[s].struct_calendar.day = Convert.ToInt32(col); } catch{} break;
+                            default: try { struct_tabpage[p].struct_button[s].struct_calendar.day = Convert.ToInt32(value); } catch{} break;
                         }
-                        col = get_string_from_ini(section, "trigger_calendar_hour", LIVE_INI_FILE);
-                        if (col == "all") struct_tabpage[p].struct_button[s].struct_calendar.hour = 25;
+                        value = get_string_from_ini(section, "trigger_calendar_hour", LIVE_INI_FILE);
+                        if (value == "all") struct_tabpage[p].struct_button[s].struct_calendar.hour = 25;
                         else
-                            try { struct_tabpage[p].struct_button[s].struct_calendar.hour = Convert.ToInt32(col); }
+                            try { struct_tabpage[p].struct_button[s].struct_calendar.hour = Convert.ToInt32(value); }
                             catch{}
-                        col = get_string_from_ini(section, "trigger_calendar_minute", LIVE_INI_FILE);
-                        if (col == "all") struct_tabpage[p].struct_button[s].struct_calendar.minute = 60;
+                        value = get_string_from_ini(section, "trigger_calendar_minute", LIVE_INI_FILE);
+                        if (value == "all") struct_tabpage[p].struct_button[s].struct_calendar.minute = 60;
                         else
-                            try { struct_tabpage[p].struct_button[s].struct_calendar.minute = Convert.ToInt32(col); }
+                            try { struct_tabpage[p].struct_button[s].struct_calendar.minute = Convert.ToInt32(value); }
                             catch{}
-                        col = get_string_from_ini(section, "trigger_calendar_second", LIVE_INI_FILE);
-                        if (col == "all") struct_tabpage[p].struct_button[s].struct_calendar.second = 60;
+                        value = get_string_from_ini(section, "trigger_calendar_second", LIVE_INI_FILE);
+                        if (value == "all") struct_tabpage[p].struct_button[s].struct_calendar.second = 60;
                         else
-                            try { struct_tabpage[p].struct_button[s].struct_calendar.second = Convert.ToInt32(col); }
+                            try { struct_tabpage[p].struct_button[s].struct_calendar.second = Convert.ToInt32(value); }
                             catch{}
-                        col = get_string_from_ini(section, "trigger_calendar_hour_off", LIVE_INI_FILE);
-                        if (col == "all") struct_tabpage[p].struct_button[s].struct_calendar.hour_off = 25;
+                        value = get_string_from_ini(section, "trigger_calendar_hour_off", LIVE_INI_FILE);
+                        if (value == "all") struct_tabpage[p].struct_button[s].struct_calendar.hour_off = 25;
                         else
-                            try { struct_tabpage[p].struct_button[s].struct_calendar.hour_off = Convert.ToInt32(col); }
+                            try { struct_tabpage[p].struct_button[s].struct_calendar.hour_off = Convert.ToInt32(value); }
                             catch{}
-                        col = get_string_from_ini(section, "trigger_calendar_minute_off", LIVE_INI_FILE);
-                        if (col == "all") struct_tabpage[p].struct_button[s].struct_calendar.minute_off = 60;
+                        value = get_string_from_ini(section, "trigger_calendar_minute_off", LIVE_INI_FILE);
+                        if (value == "all") struct_tabpage[p].struct_button[s].struct_calendar.minute_off = 60;
                         else
-                            try { struct_tabpage[p].struct_button[s].struct_calendar.minute_off = Convert.ToInt32(col); }
+                            try { struct_tabpage[p].struct_button[s].struct_calendar.minute_off = Convert.ToInt32(value); }
                             catch{}
-                        col = get_string_from_ini(section, "trigger_calendar_second_off", LIVE_INI_FILE);
-                        if (col == "all") struct_tabpage[p].struct_button[s].struct_calendar.second_off = 60;
+                        value = get_string_from_ini(section, "trigger_calendar_second_off", LIVE_INI_FILE);
+                        if (value == "all") struct_tabpage[p].struct_button[s].struct_calendar.second_off = 60;
                         else
-                            try { struct_tabpage[p].struct_button[s].struct_calendar.second_off = Convert.ToInt32(col); }
+                            try { struct_tabpage[p].struct_button[s].struct_calendar.second_off = Convert.ToInt32(value); }
                             catch{}
                     }
                 }
@@ -419,7 +419,7 @@ namespace Live
                 nb_pages--;
                 set_int_from_ini("page", "number", nb_pages);
 
-                ArrayList title = new ArrayList();
+                ArrayList lines = new ArrayList();
                 StreamReader myfile = new StreamReader(original_path + LIVE_INI_FILE);
                 string line;
                 while ((line = myfile.ReadLine()) != null)
@@ -435,14 +435,14 @@ namespace Live
 
                         }
                     }
-                    title.Add(line);
+                    lines.Add(line);
                 }
                 myfile.Close();
 
                 StreamWriter nfile = new StreamWriter(original_path + LIVE_INI_FILE);
-                for (i = 0; i < title.Count; i++)
+                for (i = 0; i < lines.Count; i++)
                 {
-                    nfile.WriteLine(title[i]);
+                    nfile.WriteLine(lines[i]);
                 }
                 nfile.Close();
 

@@ -430,22 +430,22 @@ namespace Live
 									string str = Marshal.PtrToStringAnsi(cds.lpData);
 
 
-									String[] short_file = (str != null) ? str.Split('|') : new String[0];
+									String[] fields = (str != null) ? str.Split('|') : new String[0];
 									int index;
 									int speed_option;
 									int loop_option;
 
 									if ((str != null) && (str.Length > 0) && (str.Contains("|")) &&
-										(short_file.Length >= 5) &&
-										(short_file[1].IndexOfAny(Path.GetInvalidPathChars()) < 0) &&
-										int.TryParse(short_file[0], out index) &&
-										int.TryParse(short_file[2], out speed_option) &&
-										int.TryParse(short_file[4], out loop_option) &&
+										(fields.Length >= 5) &&
+										(fields[1].IndexOfAny(Path.GetInvalidPathChars()) < 0) &&
+										int.TryParse(fields[0], out index) &&
+										int.TryParse(fields[2], out speed_option) &&
+										int.TryParse(fields[4], out loop_option) &&
 										(index - 2 >= 0) &&
 										(index - 2 < timeline_scene.Length) &&
 										(index - 2 < struct_tabpage[39].struct_button.Length))
 									{
-										string file_name = Path.GetFileNameWithoutExtension(short_file[1]);
+										string file_name = Path.GetFileNameWithoutExtension(fields[1]);
 
 										index = index - 2;
 	
@@ -474,7 +474,7 @@ namespace Live
 												struct_tabpage[39].struct_button[index].speed = -2;
 												break;
 											default:
-												if (!int.TryParse(short_file[3], out option) || (option <= 0))
+												if (!int.TryParse(fields[3], out option) || (option <= 0))
 												{
 													option = 100;
 												}

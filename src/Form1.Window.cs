@@ -126,22 +126,22 @@ public partial class Form1 : Form
                             if (struct_tabpage[sel_page].struct_button[sel_button].preset && struct_tabpage[sel_page].struct_button[sel_button].selected_preset < (struct_tabpage[sel_page].struct_button[sel_button].number_of_steps - 1))
                             {
                                 struct_tabpage[sel_page].struct_button[sel_button].selected_preset++;
-                                STRUCT_COORD temp2;
-                                temp2.board = sel_board;
-                                temp2.page = sel_page;
-                                temp2.button = sel_button;
-                                refresh_button(temp2);
+                                STRUCT_COORD coord;
+                                coord.board = sel_board;
+                                coord.page = sel_page;
+                                coord.button = sel_button;
+                                refresh_button(coord);
                             }
                             break;
                         case (Keys.PageDown):
                             if (struct_tabpage[sel_page].struct_button[sel_button].preset && struct_tabpage[sel_page].struct_button[sel_button].selected_preset > 0)
                             {
                                 struct_tabpage[sel_page].struct_button[sel_button].selected_preset--;
-                                STRUCT_COORD temp3;
-                                temp3.board = sel_board;
-                                temp3.page = sel_page;
-                                temp3.button = sel_button;
-                                refresh_button(temp3);
+                                STRUCT_COORD coord;
+                                coord.board = sel_board;
+                                coord.page = sel_page;
+                                coord.button = sel_button;
+                                refresh_button(coord);
                             }
                             break;
 
@@ -225,7 +225,7 @@ public partial class Form1 : Form
     {
         int k, i, j;
         string key_code_temp = e.KeyCode.ToString();
-        STRUCT_COORD temp2;
+        STRUCT_COORD coord;
 
         if ( ( e.Shift == false && Control.IsKeyLocked( Keys.Capital ) == false ) ||
             ( e.Shift == true && Control.IsKeyLocked( Keys.Capital ) == true ) ) // se pressionado botao SHIFT ou CAPS LOCK ligado (nao os dois) apenas tem que colocar letras maisculas
@@ -330,10 +330,10 @@ public partial class Form1 : Form
 
                             for ( i = 0 ; i < nb_boards ; i++ )
                             {
-                                temp2.board = i;
-                                temp2.page = j;
-                                temp2.button = k;
-                                refresh_button( temp2 );
+                                coord.board = i;
+                                coord.page = j;
+                                coord.button = k;
+                                refresh_button( coord );
                             }
                         }
                     }   

@@ -310,8 +310,6 @@ namespace Live {
                     tabPage_page[i][j].TabIndex = 0;
                     tabPage_page[i][j].Text = struct_tabpage[j].name;
                     tabPage_page[i][j].UseVisualStyleBackColor = true;
-                    tabPage_page[i][j].Location = new System.Drawing.Point(tabControl_board[i].Left, tabControl_board[i].Right);
-                    tabPage_page[i][j].Size = new System.Drawing.Size(tabControl_board[i].Width, tabControl_board[i].Height);
                     tabPage_page[i][j].AllowDrop = true;
                     tabControl_board[i].Controls.Add(tabPage_page[i][j]);
 

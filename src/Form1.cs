@@ -397,8 +397,7 @@ namespace Live
 				for (i = 0; i < InputDevice.DeviceCount; i++) // loop to get all devices
 				{
 					midi_device_name[i] = Encoding.UTF8.GetString(InputDevice.GetDeviceCapabilities(i).name);
-					const char str1 = '\0';
-					midi_temp = midi_device_name[i].Split(str1); // remove blanks after the interesting part
+					midi_temp = midi_device_name[i].Split('\0'); // remove blanks after the interesting part
 					midi_device_name[i] = midi_temp[0];
 
 					// search device which is in .ini file
@@ -437,8 +436,7 @@ namespace Live
 			int window_ysize = DEFAULT_Y_SCREEN_SIZE;
 			if (display_size.Contains("*"))
 			{
-				const char ch1 = '*';
-				string[] resolutions = display_size.Split(ch1);
+				string[] resolutions = display_size.Split('*');
 				try
 				{
 					window_xsize = Convert.ToInt32(resolutions[0]);

@@ -116,7 +116,7 @@ namespace Live {
 
                     // Column
                     struct_tabpage[j].struct_button[k].column = get_int_from_ini("page" + (j + 1) + "_button" + (k + 1), "column", LIVE_INI_FILE) - 1;
-                    if (struct_tabpage[j].struct_button[k].column < 0 || struct_tabpage[j].struct_button[k].column > 50)
+                    if (struct_tabpage[j].struct_button[k].column < 0 || struct_tabpage[j].struct_button[k].column > 49)
                         MessageBox.Show("struct_tabpage[j].struct_button[k].column", Messages.problem[lang]);
                 }
             }

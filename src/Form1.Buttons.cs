@@ -1006,6 +1006,7 @@ namespace Live
                     g.FillRectangle(dark_red, r4.Left, r4.Top, r4.Width, r4.Height);
                     break;
             }
+            g.Dispose(); bgr.Dispose(); dark_red.Dispose(); red.Dispose();
             manual_bpm_beat++;
             if (manual_bpm_beat > 4) { manual_bpm_beat = 1; }
         }

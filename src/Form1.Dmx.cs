@@ -84,6 +84,7 @@ namespace Live
 					break;
 				}
 			}
+			graph.Dispose();brush_background.Dispose();brush_dark_beat.Dispose();brush_bright_beat.Dispose();
 			form.auto_bpm_beat = beat;
 		}
 		
@@ -121,6 +122,7 @@ namespace Live
 			{
 				brush_background = new SolidBrush(form.color_background);
 				form.graph.FillRectangle(brush_background,rect.Left,rect.Top,rect.Width,rect.Height);
+				brush_background.Dispose();
 				for(i=0;i<7;i++)
 				{
 					int sample,max_sample,x;
@@ -144,6 +146,7 @@ namespace Live
 					{
 						form.graph.FillRectangle(brush_dark,x,rect.Top+rect.Height-max_sample,bar_width,2);
 					}
+					brush_light.Dispose();brush_dark.Dispose();
 				}
 			}
 			catch(System.Exception)
@@ -226,8 +229,9 @@ namespace Live
 					p.Start();
 					Thread.Sleep(3000);
 				}
-				catch
+				catch (System.ComponentModel.Win32Exception e1)
 				{
+					MessageBox.Show(e1.Message,Messages.problem[lang],MessageBoxButtons.OK,MessageBoxIcon.Error);
 				}
 			}
 			IntPtr ptrWnd=IntPtr.Zero;

@@ -755,8 +755,9 @@ namespace Live
 		{
 			try
 			{
-				manual_bpm = Convert.ToInt32(textBox_manual_bpm.Text);
-				timer_manual_bpm.Interval = 60000 / manual_bpm;
+				int bpm = Convert.ToInt32(textBox_manual_bpm.Text);
+				timer_manual_bpm.Interval = 60000 / bpm;
+				manual_bpm = bpm;
 				timer_manual_bpm.Start();
 			}
 			catch

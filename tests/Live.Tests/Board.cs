@@ -28,6 +28,15 @@ namespace Live.Tests
         }
 
         [Fact]
+        public void A_column_past_the_fiftieth_is_told_as_a_problem()
+        {
+            ini_replace("line=2\ncolumn=2", "line=2\ncolumn=51");
+            var boxes = answer(DialogResult.OK);
+            Record.Exception(() => start());
+            Assert.Equal("struct_tabpage[j].struct_button[k].column", boxes[0]);
+        }
+
+        [Fact]
         public void Display_menu_shows_triggers_and_speed_on_the_buttons()
         {
             ini_add("page1_button2", "trigger_dmx=5\ntrigger_midi_channel=2\ntrigger_midi_note=60\nspeed=50\ntrigger_calendar_year=all\n");

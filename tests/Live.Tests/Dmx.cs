@@ -207,5 +207,15 @@ namespace Live.Tests
             Assert.Contains("can not read that scene", boxes[0]);
             Assert.Equal(0, (int)get("nb_scenes"));
         }
+
+        [Fact]
+        public void The_3d_button_tells_when_control_board_cannot_start()
+        {
+            start();
+            var boxes = answer(DialogResult.OK);
+            click("button_3d_Click");
+            Assert.Contains("control_board.exe", Assert.Single(boxes));
+            Assert.False((bool)get("live_3d_is_on"));
+        }
     }
 }

@@ -46,6 +46,10 @@ namespace Live.Tests
             control("textBox_manual_bpm").Text = "fast";
             click("textBox_manual_bpm_Leave");
             Assert.Equal("90", control("textBox_manual_bpm").Text);
+            control("textBox_manual_bpm").Text = "0";
+            click("textBox_manual_bpm_Leave");
+            Assert.Equal("90", control("textBox_manual_bpm").Text);
+            Assert.Equal(90, (int)get("manual_bpm"));
 
             set("manual_bpm_beat", 3);
             click("timer_manual_bpm_Tick");
